@@ -1,0 +1,123 @@
+using zenrilor.PreEncjeERP;
+using System;
+
+namespace NexoHelper
+{
+    /// <summary>
+    /// Process-wide mutable defaults; every caller reads and changes the same values.
+    /// </summary>
+    public static class Ustawienia
+    {
+        public static ETypDokumentu_HandloMag DomyslnyTypDokumentu = (ETypDokumentu_HandloMag)(8);
+        public static Boolean NadpisujTypDokumentu = false;
+        public static ERozpoznajTowaryWg RozpoznajTowaryWg = ERozpoznajTowaryWg.Symbol;
+        public static ERozpoznajKontrahentaWg RozpoznajKontrahentaWg = ERozpoznajKontrahentaWg.NIP;
+        public static String UstawiajPodmiotOSymbolu = null;
+        public static Boolean AktualizujKontrahentow = true;
+        public static ERodzajAsor RodzajAsor = ERodzajAsor.Towar;
+        public static int MagazynId = -1;
+        public static int OddzialId = -1;
+        public static int KategoriaDokId = -1;
+        public static String MagazynSymbol = "MAG";
+        public static Boolean MagazynNadpisuj = false;
+        public static String OddzialSymbol = "";
+        public static Boolean IgnorujJm = false;
+        public static Boolean IgnorujFormePlatnosci = false;
+        public static Boolean DokumentLiczonyOdNetto = true;
+        public static EStatusDokumentu StatusDokumentu = EStatusDokumentu.Wykonany;
+
+        /// <summary>
+        /// Nullable, so null stays distinct from the member numbered 0.
+        /// </summary>
+        public static EStatusDokumentuSp? StatusDokumentuSp;
+        public static EStatusDokumentuZak? StatusDokumentuZak;
+        public static EStatusDokumentuZk? StatusDokumentuZk;
+    }
+
+    /// <summary>
+    /// Explicit numbers keep each member's value fixed if members are reordered.
+    /// </summary>
+    public enum EStatusDokumentu
+    {
+        Wykonany = 0,
+        Odlozony = 1
+    }
+
+    public enum EStatusDokumentuSp
+    {
+        W_Wydany = 0,
+        R_PelnaRezerwacjaDostaw = 1,
+        C_CzesciowaRezerwacjaDostaw = 2,
+        O_Odlozony = 3,
+        B_Blokada = 4
+
+
+    }
+    public enum EStatusDokumentuZak
+    {
+        P_Przyjety = 0,
+        O_Odlozony = 1,
+        B_Blokada = 2
+
+
+    }
+    public enum EStatusDokumentuZk
+    {
+        B_BezRezerwacji = 0,
+        R_PelnaRezerwacjaDostaw = 1,
+        C_CzesciowaRezerwacjaDostaw = 2,
+        S_RezerwacjaStanu = 3,
+        Z_Zrealizowane = 4,
+        A_Anulowane = 5
+
+
+    }
+    /// <summary>
+    /// Implicit numbering: Symbol 0 through Dowolny 4; inserting a member shifts the rest.
+    /// </summary>
+    public enum ERozpoznajKontrahentaWg
+    {
+        Symbol,
+        Nazwa,
+        NIP,
+        EMail,
+        Dowolny,
+    }
+    /// <summary>
+    /// Numbered implicitly from 0, so order matters: Symbol is 0, PW1 is 6, PW8 is 13, Dowolne is
+    /// 15.
+    /// </summary>
+    public enum ERozpoznajTowaryWg
+    {
+        Symbol,
+        NazwaTowaru,
+        KodKreskowy,
+        SymbolUDostawcy,
+        Opis,
+        Uwagi,
+        PW1,
+        PW2,
+        PW3,
+        PW4,
+        PW5,
+        PW6,
+        PW7,
+        PW8,
+        PW_dowolne,
+        Dowolne
+
+    }
+
+    /// <summary>
+    /// Towar is 0 and Brak is 5.
+    /// </summary>
+    public enum ERodzajAsor
+    {
+        Towar,
+        Komplet,
+        Opakowanie,
+        Usluga,
+        Oplata,
+        Brak
+    }
+}
