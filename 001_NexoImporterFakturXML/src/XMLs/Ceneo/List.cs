@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace NexoImporterFakturXML.XMLs.Ceneo
+{
+    public class List
+    {
+    }
+}

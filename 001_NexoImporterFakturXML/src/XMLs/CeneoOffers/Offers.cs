@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace NexoImporterFakturXML.XMLs.CeneoOffers
+{
+    public class Offers
+    {
+    }
+}
