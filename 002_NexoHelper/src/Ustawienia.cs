@@ -49,7 +49,13 @@ namespace NexoHelper
         R_PelnaRezerwacjaDostaw = 1,
         C_CzesciowaRezerwacjaDostaw = 2,
         O_Odlozony = 3,
-        B_Blokada = 4
+        B_Blokada = 4,
+        // The same members under the names the program's status list uses.
+        Wydany = W_Wydany,
+        PelnaRezerwacja = R_PelnaRezerwacjaDostaw,
+        CzesciowaRezerwacja = C_CzesciowaRezerwacjaDostaw,
+        Odlozone = O_Odlozony,
+        Blokada = B_Blokada
 
 
     }
@@ -57,7 +63,10 @@ namespace NexoHelper
     {
         P_Przyjety = 0,
         O_Odlozony = 1,
-        B_Blokada = 2
+        B_Blokada = 2,
+        Przyjety = P_Przyjety,
+        Odlozony = O_Odlozony,
+        Blokada = B_Blokada
 
 
     }
@@ -68,7 +77,13 @@ namespace NexoHelper
         C_CzesciowaRezerwacjaDostaw = 2,
         S_RezerwacjaStanu = 3,
         Z_Zrealizowane = 4,
-        A_Anulowane = 5
+        A_Anulowane = 5,
+        BezRezerwacji = B_BezRezerwacji,
+        PelnaRezerwacja = R_PelnaRezerwacjaDostaw,
+        CzesciowaRezerwacja = C_CzesciowaRezerwacjaDostaw,
+        RezerwacjaStanu = S_RezerwacjaStanu,
+        Zrealizowane = Z_Zrealizowane,
+        Anulowane = A_Anulowane
 
 
     }
@@ -82,6 +97,11 @@ namespace NexoHelper
         NIP,
         EMail,
         Dowolny,
+        // Names the program uses for the same members; Automatycznie (symbol or NIP) is the
+        // Dowolny search.
+        Email = EMail,
+        Dowolne = Dowolny,
+        Automatycznie = Dowolny,
     }
     /// <summary>
     /// Numbered implicitly from 0, so order matters: Symbol is 0, PW1 is 6, PW8 is 13, Dowolne is
@@ -104,7 +124,10 @@ namespace NexoHelper
         PW7,
         PW8,
         PW_dowolne,
-        Dowolne
+        Dowolne,
+        // Names the program uses for the same members.
+        Nazwa = NazwaTowaru,
+        PW_Dowolne = PW_dowolne
 
     }
 
