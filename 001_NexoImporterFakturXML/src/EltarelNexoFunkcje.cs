@@ -1,7 +1,3 @@
-using InsERT.Mox.Window;
-using InsERT.Moria.Sfera;
-using InsERT.Moria.ModelDanych;
-using InsERT.Moria.API;
 using System;
 
 namespace NexoImporterFakturXML
