@@ -224,7 +224,7 @@ namespace NexoImporterFakturXML.XMLs
                     {
                         pozycja.PROC_RABATField = pozycja.PROC_RABATField.Value / 100;
                     }
-                    prePozycja.CenaNettoPrzedRabatem = pozycja.CENA_NETTField.Value / pozycja.PROC_RABATField.Value;
+                    prePozycja.CenaNettoPrzedRabatem = pozycja.CENA_NETTField.Value / (1 - pozycja.PROC_RABATField.Value);
                 }
                 try
                 {
