@@ -1,24 +1,9 @@
 using System;
-using System.Data.SqlClient;
 using System.Data;
 using System.Linq;
 
-using InsERT.Moria.Katalogi;
-using InsERT.Moria.API;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.DaneDomyslne;
-using InsERT.Moria.Waluty;
-using InsERT.Moria.Magazyny;
-using InsERT.Moria.Klienci;
-using InsERT.Moria.Kasa;
-using InsERT.Moria.Sfera;
-using InsERT.Moria.Slowniki;
 using InsERT.Moria.Dokumenty.Logistyka;
-using InsERT.Moria.Dokumenty.Sprzedaz;
-using InsERT.Moria.Dokumenty.Zakup;
-using InsERT.Moria.Dokumenty.Magazyn;
-using InsERT.Moria.Tablice;
-using InsERT.Mox.ObiektyBiznesowe;
 using System.Security.Cryptography;
 
 namespace NexoHelper

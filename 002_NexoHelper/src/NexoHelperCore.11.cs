@@ -1,12 +1,8 @@
 using erpLinker_EDI_XML;
-using InsERT.Mox.ObjectModel;
 using InsERT.Moria.ModelDanych;
 using System;
 using System.Linq;
 using zenrilor.PreEncjeERP;
-using InsERT.Moria.Dokumenty.Logistyka;
-using InsERT.Moria.Magazyny;
-using InsERT.Moria.Oddzialy;
 
 namespace NexoHelper
 {

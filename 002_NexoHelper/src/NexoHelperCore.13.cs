@@ -6,7 +6,6 @@ using InsERT.Moria.ModelDanych;
 using InsERT.Moria.ModelOrganizacyjny;
 using InsERT.Moria.Slowniki;
 using InsERT.Moria.Waluty;
-using InsERT.Mox.ObiektyBiznesowe;
 using System;
 using System.Linq;
 using zenrilor.PreEncjeERP;

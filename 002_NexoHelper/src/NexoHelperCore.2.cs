@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using zenrilor.PreEncjeERP;
-using InsERT;
-using InsERT.Moria.API;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Asortymenty;
-using InsERT.Moria.DaneDomyslne;
-using InsERT.Moria.Sfera;
-using InsERT.Mox.ObiektyBiznesowe;
 
 
 namespace NexoHelper

@@ -1,5 +1,3 @@
-using InsERT.Moria.API;
-using InsERT.Moria.DaneDomyslne;
 using System;
 using System.Linq;
 using zenrilor.PreEncjeERP;

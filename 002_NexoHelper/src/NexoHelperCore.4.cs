@@ -1,5 +1,4 @@
 using erpLinker_EDI_XML;
-using InsERT.Moria.Dokumenty.Logistyka;
 using InsERT.Moria.ModelDanych;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,5 @@
 using zenrilor.PreEncjeERP;
-using InsERT.Moria.API;
-using InsERT.Moria.Dokumenty.Logistyka;
-using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
-using InsERT.Mox.ObiektyBiznesowe;
-using InsERT.System;
 using System.Linq;
 
 namespace NexoHelper

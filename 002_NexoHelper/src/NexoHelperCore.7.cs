@@ -1,19 +1,9 @@
-using InsERT.Moria.API;
-using InsERT.Moria.Dokumenty.Logistyka;
-using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
-using InsERT.Mox.ObiektyBiznesowe;
-using InsERT.Mox.Wyliczenia;
 using zenrilor.PreEncjeERP;
 using System;
 using System.Linq;
 using erpLinker_EDI_XML;
-using NexoObslugaDok;
 using dbObl = InsERT.Moria.ModelDanych;
-using Helper;
-using Helper.Diagnostic;
-using Moria.ObcePrzesylki;
-using InsERT.Moria.Konfigurator.Skorowidze;
 
 namespace NexoHelper
 {

@@ -1,12 +1,8 @@
 using zenrilor.PreEncjeERP;
 using erpLinker_EDI_XML;
-using erpLinker_EDI_XML.EDI_Wysylka;
 using InsERT.Moria.Bank;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Sfera;
-using InsERT.Mox.ObiektyBiznesowe;
-using InsERT.Mox.Zadania;
 using System;
 using System.Linq;
 

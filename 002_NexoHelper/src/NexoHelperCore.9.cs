@@ -1,9 +1,6 @@
 using zenrilor.PreEncjeERP;
-using InsERT.Moria.API;
-using InsERT.Moria.DaneDomyslne;
 using InsERT.Moria.Dokumenty.Logistyka;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Sfera;
 using InsERT.Mox.ObiektyBiznesowe;
 using System;
 using System.Linq;

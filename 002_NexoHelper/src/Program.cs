@@ -1,16 +1,7 @@
 using zenrilor.PreEncjeERP;
-using Exchange.EdiXml.Services.EDI;
-using Exchange.EdiXml.Services.EDI.Models.SettingsModels;
-using InsERT;
-using InsERT.Moria.API;
 using InsERT.Moria.Klienci;
 using InsERT.Moria.ModelDanych;
-using InsERT.Moria.ModelDanychDomyslnych;
-using InsERT.Moria.Sfera;
-using InsERT.Mox.EntityFrameworkSupport.Context;
-using InsERT.Mox.Product.Moria;
 using System;
-using System.Data.SqlClient;
 using System.Linq;
 
 

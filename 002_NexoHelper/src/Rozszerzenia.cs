@@ -1,7 +1,4 @@
 using zenrilor.PreEncjeERP;
-using InsERT;
-using InsERT.Moria.ModelDanych;
-using InsERT.Moria.Sfera;
 using InsERT.Mox.BusinessObjects;
 using InsERT.Mox.Validation;
 using System;
