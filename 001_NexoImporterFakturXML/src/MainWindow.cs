@@ -1544,6 +1544,11 @@ namespace NexoImporterFakturXML
                             rzeczyWczytane.Add(PobraneXML1);
                             udalosiePobrac = true;
                         }
+                        else if (DataTa1.Rows[3][0].ToString() == "FP") //Eurocash: item rows from the fourth row
+                        {
+                            rzeczyWczytane.Add(XMLs.PreDokumentConverter.ConvertFromEurocash(DataTa1));
+                            udalosiePobrac = true;
+                        }
                     }
                     catch (Exception) { }
                 }

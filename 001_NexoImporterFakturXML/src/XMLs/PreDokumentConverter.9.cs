@@ -1,6 +1,4 @@
-using ApiNexoDodatki2;
 using erpLinker_EDI_XML;
-using InsERT.Mox.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;
