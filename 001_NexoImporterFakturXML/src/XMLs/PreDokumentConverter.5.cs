@@ -105,7 +105,7 @@ namespace NexoImporterFakturXML.XMLs
         /// Converts one invoice into one PreDokument; the seller, Podmiot1, is stored as the
         /// client.
         /// </summary>
-        public static zenrilor.PreEncjeERP.PreDokument Convert(Faktura xml)
+        public static zenrilor.PreEncjeERP.PreDokument Convert(Diamond.Faktura xml)
         {
             if (xml == null || xml?.Naglowek == null)
                 throw new Exception("Błędny plik XML");
