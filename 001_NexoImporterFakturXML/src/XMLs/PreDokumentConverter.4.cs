@@ -426,7 +426,7 @@ namespace NexoImporterFakturXML.XMLs
                 AdresGlowny = new PreAdres()
                 {
                     Nazwa = xml.DOKUMENT.NAGLOWEK.SPRZEDAWCA.NAZWA,
-                    Kod = xml.DOKUMENT.NAGLOWEK.ODBIORCA.ADRES.KOD_POCZTOWY,
+                    Kod = xml.DOKUMENT.NAGLOWEK.SPRZEDAWCA.ADRES.KOD_POCZTOWY,
                     Miasto = xml.DOKUMENT.NAGLOWEK.SPRZEDAWCA.ADRES.MIASTO,
                     Ulica = xml.DOKUMENT.NAGLOWEK.SPRZEDAWCA.ADRES.ULICA,
                     Panstwo = xml.DOKUMENT.NAGLOWEK.SPRZEDAWCA.ADRES.KRAJ

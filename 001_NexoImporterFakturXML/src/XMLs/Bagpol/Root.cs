@@ -54,10 +54,7 @@ namespace NexoImporterFakturXML.XMLs.Bagpol
         public KWOTY KWOTY { get; set; }
 
         [XmlElement(ElementName = "SPRZEDAWCA")]
-        public PODMIOT SPRZEDAWCA { get; set; }
-
-        [XmlElement(ElementName = "ODBIORCA")]
-        public PODMIOT ODBIORCA { get; set; }
+        public SPRZEDAWCA SPRZEDAWCA { get; set; }
     }
 
     /// <summary>
@@ -73,10 +70,8 @@ namespace NexoImporterFakturXML.XMLs.Bagpol
         public decimal RAZEM_BRUTTOField => Funkcje.PobierzDecimal_NotNull(RAZEM_BRUTTO);
     }
 
-    /// <summary>
-    /// SPRZEDAWCA and ODBIORCA share this shape.
-    /// </summary>
-    public class PODMIOT
+    [XmlRoot(ElementName = "SPRZEDAWCA")]
+    public class SPRZEDAWCA
     {
         [XmlElement(ElementName = "NAZWA")]
         public string NAZWA { get; set; }
