@@ -548,7 +548,7 @@ namespace NexoImporterFakturXML.XMLs
         /// <summary>
         /// Net and gross totals come straight from the file's summary.
         /// </summary>
-        public static PreDokument Convert(Faktura xml)
+        public static PreDokument Convert(Mistral.Faktura xml)
         {
             if (xml == null || xml?.Naglowek == null)
             {
