@@ -226,7 +226,7 @@ namespace NexoImporterFakturXML.XMLs
                 towar.JM = item.JednostkaSprzedaży.Trim();
                 towar.DodajCeneTowaru(item.CenaNetto.ToString(), ERodzajCenyTowaru.Netto);
                 // The VAT rate is derived from each line's net and gross values. For example, net
-                // 100 and gross 123 give 23. The same value goes to both the item and the position
+                // 100 and gross 123 give 0.23. The same value goes to both the item and the position
                 // so they stay consistent.
                 decimal vat = WyliczStawkeVat(item.WartośćNetto.ToString(), item.WartośćBrutto);
                 towar.Vat = vat.ToString();
