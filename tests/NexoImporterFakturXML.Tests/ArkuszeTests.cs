@@ -91,10 +91,10 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal(("Meble Kowalski", "7770002222"), (doc.Buyer.CompanyName, doc.Buyer.TaxID));
             Assert.Null(doc.Seller);
             Assert.Equal((1050m, 1269m), (doc.Summary.Subtotal, doc.Summary.TotalWithTax));
-            var poz = doc.Items.Cast<DocumentItem>().ToList();
+            var poz = doc.Items;
             Assert.Equal(new[] { "SZ-100", "KOM-1" }, poz.Select(p => p.SKU));
-            Assert.Equal(new[] { 2m, 1.5m }, poz.Select(p => p.Quantity));
-            Assert.Equal(new[] { 450m, 100m }, poz.Select(p => (decimal)p.UnitPrice));
+            Assert.Equal(new decimal?[] { 2m, 1.5m }, poz.Select(p => p.Quantity));
+            Assert.Equal(new decimal?[] { 450m, 100m }, poz.Select(p => p.UnitPrice));
             Assert.Equal(new[] { "23", "8" }, poz.Select(p => p.TaxCode));
         }
 
@@ -103,10 +103,10 @@ namespace NexoImporterFakturXML.Tests
         {
             var dt = Arkusz(new[] { "SKU", "Quantity" }, new[] { "A", "1" }, new[] { "", "" }, new[] { "B", "3" });
 
-            var poz = PreDokumentConverter.ConvertExcel(dt).Documents.Single().Items.Cast<DocumentItem>().ToList();
+            var poz = PreDokumentConverter.ConvertExcel(dt).Documents.Single().Items;
 
             Assert.Equal(new[] { "A", "B" }, poz.Select(p => p.SKU));
-            Assert.Equal(new[] { 1m, 3m }, poz.Select(p => p.Quantity));
+            Assert.Equal(new decimal?[] { 1m, 3m }, poz.Select(p => p.Quantity));
         }
 
         [Fact]
