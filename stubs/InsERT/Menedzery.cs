@@ -130,7 +130,7 @@ namespace InsERT.Moria.Slowniki
         public ObiektBiznesowy<JednostkaMiary> Utworz() => new ObiektBiznesowy<JednostkaMiary> { tabela = Dane, Dane = new JednostkaMiary() };
     }
 
-    public class ISposobyDostaw : Menedzer { }
+    public class ISposobyDostaw : Menedzer<SposobDostawy> { }
 
     public class IStatusyDokumentow : MenedzerDanychDomyslnych<IStatusyDokumentowDaneDomyslne> { }
 

@@ -65,6 +65,9 @@ namespace InsERT.Moria.ModelDanych
         public bool MozliwoscNegocjacjiCeny { get; set; }
         public ICollection<Kontakt> Kontakty { get; } = new List<Kontakt>();
         public ICollection<RachunekBankowy> Rachunki { get; } = new List<RachunekBankowy>();
+
+        /// <summary>The partner's history entries; the stand-in keeps only the current one.</summary>
+        public IEnumerable<HistoriaPodmiotu> Historia => new[] { new HistoriaPodmiotu { PodmiotDlaKtoregoHistoria = this } };
     }
 
     public class Sygnatura
@@ -185,6 +188,11 @@ namespace InsERT.Moria.ModelDanych
         public bool Odroczony { get; internal set; }
         public bool Gotowkowy { get; internal set; }
         public bool Cesyjny { get; internal set; }
+    }
+
+    public class SposobDostawy : Encja
+    {
+        public string Nazwa { get; internal set; }
     }
 
     public class KategoriaDokumentu : Encja
@@ -392,6 +400,9 @@ namespace InsERT.Moria.ModelDanych
         public int? TransakcjaHandlowaId => TransakcjaHandlowa?.Id;
         public InformacjaWSTO InformacjaTransakcjiWSTO { get; } = new InformacjaWSTO();
         public FormaPlatnosci FormaPlatnosci { get; set; }
+        public SposobDostawy SposobDostawy { get; set; }
+        /// <summary>Name of the delivery recipient.</summary>
+        public string DostawaNazwa { get; set; }
         public AspektZaliczki AspektZaliczki { get; } = new AspektZaliczki();
 
         /// <summary>How line values are worked out: from net prices, or from gross ones.</summary>
@@ -416,7 +427,8 @@ namespace InsERT.Moria.ModelDanych
             foreach (var p in Pozycje)
             {
                 decimal mnoznik = 1 + p.StawkaVat.Stawka / 100;
-                if (OperacjePrzeliczaniaPozycji == OdBrutto)
+                // A line given only in gross (no net price or value) is worked out from the gross.
+                if (OperacjePrzeliczaniaPozycji == OdBrutto || (p.Cena.NettoPoRabacie == 0 && p.Wartosc.NettoPoRabacie == 0))
                 {
                     if (p.Wartosc.BruttoPoRabacie == 0)
                         p.Wartosc.BruttoPoRabacie = decimal.Round(p.Cena.BruttoPoRabacie * p.Ilosc, 2);
@@ -448,7 +460,11 @@ namespace InsERT.Moria.ModelDanych
     public class DokumentZK : Dokument { }
     public class DokumentPZ : Dokument { }
     public class DokumentWZ : Dokument { }
-    public class DokumentZD : Dokument { }
+    public class DokumentZD : Dokument
+    {
+        /// <summary>An order to a supplier carries no payer.</summary>
+        public bool CzyPosiadaPlatnika() => false;
+    }
     public class DokumentPW : Dokument { }
     public class DokumentRW : Dokument { }
 

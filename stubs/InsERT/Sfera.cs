@@ -169,7 +169,7 @@ namespace InsERT.Moria.Sfera
             Dodaj(new IPrzychodyWewnetrzne());
             Dodaj(new IRozchodyWewnetrzne());
             Dodaj(new IKategorieDokumentow());
-            Dodaj(new ISposobyDostaw());
+            Dodaj(new ISposobyDostaw()).Dane.Zapisz(new SposobDostawy { Nazwa = "Kurier" }, new SposobDostawy { Nazwa = "Odbiór osobisty" });
             Dodaj(new IKodySWIFT());
             Dodaj(new IFabrykaFunkcjiRozdzielajacychZaliczkeNaPozycje());
             #endregion

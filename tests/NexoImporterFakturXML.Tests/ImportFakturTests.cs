@@ -5,7 +5,6 @@ using InsERT.Moria.Slowniki;
 using NexoHelper;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using Xunit;
 using zenrilor.PreEncjeERP;
@@ -19,14 +18,12 @@ namespace NexoImporterFakturXML.Tests
     [Collection("Sfera")]
     public class ImportFakturTests
     {
-        readonly List<string> log = new List<string>();
+        readonly List<string> log;
 
         public ImportFakturTests()
         {
             SferaTestowa.Uruchom();
-            var worker = new BackgroundWorker { WorkerReportsProgress = true };
-            worker.ProgressChanged += (s, e) => { if (e.UserState is WiadomoscLoga w && w.Wiadomosc != null) log.Add(w.Wiadomosc); };
-            NexoHelperCore.Worker = worker;
+            log = SferaTestowa.ZbierajLog();
         }
 
         /// <summary>Reads the file and imports it as MainWindow's import worker does.</summary>

@@ -7,6 +7,8 @@ using InsERT.Moria.ModelOrganizacyjny;
 using InsERT.Moria.Slowniki;
 using NexoHelper;
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Xunit;
 using zenrilor.PreEncjeERP;
@@ -50,6 +52,16 @@ namespace NexoImporterFakturXML.Tests
         }
 
         internal static T Menedzer<T>() => NexoHelperCore.sfera.PodajObiektTypu<T>();
+
+        /// <summary>Sets a worker as MainWindow does and collects the log messages it is sent.</summary>
+        internal static List<string> ZbierajLog()
+        {
+            var log = new List<string>();
+            var worker = new BackgroundWorker { WorkerReportsProgress = true };
+            worker.ProgressChanged += (s, e) => { if (e.UserState is WiadomoscLoga w && w.Wiadomosc != null) log.Add(w.Wiadomosc); };
+            NexoHelperCore.Worker = worker;
+            return log;
+        }
     }
 
     /// <summary>
