@@ -1,17 +1,9 @@
-using zenrilor.PreEncjeERP;
-using InsERT.Moria.API;
-using InsERT.Moria.Sfera;
-using InsERT.Moria.ModelDanych;
 using InsERT.Mox.ObiektyBiznesowe;
-using InsERT.Moria.Konfiguracja;
 using InsERT.Mox.BusinessObjects;
 using InsERT.Mox.Validation;
-using NexoHelper;
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Data;
 
 namespace NexoImporterFakturXML
 {
