@@ -190,17 +190,23 @@ namespace NexoHelper
                     pozycja.Ilosc = ilosc;
                 }
                 // The VAT rate is taken by symbol or name, else by the numeric rate given as a
-                // fraction or a percentage.
+                // fraction or a percentage; with no numeric rate, a code such as "23.00" or "23%"
+                // is parsed into one, as in the PreDokument overload.
                 StawkaVat stawka = null;
+                var stawkaLiczba = item.TaxRate;
                 if (!string.IsNullOrWhiteSpace(item.TaxCode))
                 {
                     var stawkaStr = item.TaxCode.Trim().ToLower();
                     stawka = managerVat.Dane.Wszystkie().FirstOrDefault(x => x.Symbol.ToLower() == stawkaStr || x.Nazwa.ToLower() == stawkaStr);
+                    if (stawka == null && stawkaLiczba == null && decimal.TryParse(stawkaStr.Replace(".", ",").Replace("%", ""), out decimal taxCodeParsed))
+                    {
+                        stawkaLiczba = taxCodeParsed;
+                    }
                 }
-                if (stawka == null && item.TaxRate != null)
+                if (stawka == null && stawkaLiczba != null)
                 {
-                    var stawka1 = item.TaxRate.Value < 1 ? item.TaxRate.Value * 100 : item.TaxRate.Value;
-                    var stawka2 = item.TaxRate.Value > 1 ? item.TaxRate.Value / 100 : item.TaxRate.Value;
+                    var stawka1 = stawkaLiczba.Value < 1 ? stawkaLiczba.Value * 100 : stawkaLiczba.Value;
+                    var stawka2 = stawkaLiczba.Value > 1 ? stawkaLiczba.Value / 100 : stawkaLiczba.Value;
                     stawka = managerVat.Dane.Wszystkie().FirstOrDefault(x => x.Stawka == stawka1 || x.Stawka == stawka2);
                 }
                 if (stawka == null && (item.TaxRate != null || !string.IsNullOrWhiteSpace(item.TaxCode)))

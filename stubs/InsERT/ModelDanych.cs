@@ -427,6 +427,12 @@ namespace InsERT.Moria.ModelDanych
             foreach (var p in Pozycje)
             {
                 decimal mnoznik = 1 + p.StawkaVat.Stawka / 100;
+                // A price given only before the discount: the stand-in keeps no line discount, so
+                // the price after it is the same.
+                if (p.Cena.NettoPoRabacie == 0)
+                    p.Cena.NettoPoRabacie = p.Cena.NettoPrzedRabatem;
+                if (p.Cena.BruttoPoRabacie == 0)
+                    p.Cena.BruttoPoRabacie = p.Cena.BruttoPrzedRabatem;
                 // A line given only in gross (no net price or value) is worked out from the gross.
                 if (OperacjePrzeliczaniaPozycji == OdBrutto || (p.Cena.NettoPoRabacie == 0 && p.Wartosc.NettoPoRabacie == 0))
                 {

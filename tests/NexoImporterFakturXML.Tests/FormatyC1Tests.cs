@@ -73,7 +73,7 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal("GM/12/2024", doc.NumerZewnetrzny);
             Assert.Equal(new DateTime(2024, 4, 2), doc.DataUtworzenia);
             Assert.Equal(new DateTime(2024, 4, 1), doc.DataDostawy);
-            Assert.Equal(new DateTime(2024, 4, 2), doc.TerminPlatnosci);
+            Assert.Null(doc.TerminPlatnosci);
             Assert.Null(doc.RodzajPlatnosci);
             Assert.Equal(24.60m, doc.WartoscPoRabacieBrutto);
             Assert.Equal("5252445767", doc.Klient.NIP);

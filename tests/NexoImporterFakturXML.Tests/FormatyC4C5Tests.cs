@@ -213,6 +213,7 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal("8990000007", doc.Klient.NIP);
             Assert.Equal("Jasna 7", doc.Klient.AdresGlowny.Ulica);
             Assert.Equal("Wrocław", doc.Klient.AdresGlowny.Miasto);
+            Assert.Equal("50-001", doc.Klient.AdresGlowny.Kod);
             var poz = Assert.Single(doc.Produkty);
             Assert.Equal("WD-8", poz.Towar.Symbol);
             Assert.Equal("Wiertło", poz.Towar.Nazwa);

@@ -33,6 +33,17 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal(184.5m, docs[1].Items.Single().AmountWithTax);
         }
 
+        /// <summary>
+        /// A file without invoices is rejected, so MainWindow shows it as "Nieobsługiwany" instead
+        /// of giving no row at all.
+        /// </summary>
+        [Fact]
+        public void Netkom_bezFaktur_BlednyPlik()
+        {
+            var ex = Assert.Throws<Exception>(() => PreDokumentConverter.Convert(KulturaTestow.Wczytaj<XMLs.Netkom.Invoices>("C6/NetkomBezFaktur.xml")));
+            Assert.Equal("Błędny plik XML", ex.Message);
+        }
+
         [Fact]
         public void Liber_terminWDniach_dajeTerminKlientaIPozycje()
         {

@@ -131,7 +131,7 @@ namespace NexoImporterFakturXML.XMLs
                 AdresGlowny = new zenrilor.PreEncjeERP.PreAdres()
                 {
                     Nazwa = xml.Podmiot1.DaneIdentyfikacyjne?.PelnaNazwa,
-                    Kod = xml.Podmiot1?.Adres?.AdresPol?.KodKraju,
+                    Kod = xml.Podmiot1?.Adres?.AdresPol?.KodPocztowy,
                     Miasto = xml.Podmiot1?.Adres?.AdresPol?.Miejscowosc,
                     Ulica = (xml.Podmiot1?.Adres?.AdresPol?.Ulica + " " + xml.Podmiot1?.Adres?.AdresPol?.NrDomu).Trim(),
                 }

@@ -4,11 +4,10 @@ using System.Xml.Serialization;
 namespace NexoImporterFakturXML.XMLs.Also
 {
     /// <summary>
-    /// Root Invoice in its own XML namespace, so the earlier Invoice layouts do not take these files.
     /// References, dates, amounts and product numbers repeat and are told apart by their Type
     /// attribute.
     /// </summary>
-    [XmlRoot(ElementName = "Invoice", Namespace = "urn:Also")]
+    [XmlRoot(ElementName = "Invoice")]
     public class Invoice
     {
         [XmlElement(ElementName = "Header")]

@@ -36,15 +36,14 @@ namespace NexoImporterFakturXML.XMLs.Azymut
     [XmlRoot(ElementName = "Linie")]
     public class Linie
     {
+        /// <summary>
+        /// An array, so a Linie without LiniaF leaves it null and the converter throws on it.
+        /// </summary>
         [XmlElement(ElementName = "LiniaF")]
-        public List<LiniaF> LiniaF { get; set; }
+        public LiniaF[] LiniaF { get; set; }
     }
 
-    /// <summary>
-    /// Other layouts read earlier also use the root Faktura, so this one is told apart by the
-    /// namespace urn:Azymut, which its child elements share.
-    /// </summary>
-    [XmlRoot(ElementName = "Faktura", Namespace = "urn:Azymut")]
+    [XmlRoot(ElementName = "Faktura")]
     public class Faktura
     {
         [XmlElement(ElementName = "NrAzymut")]

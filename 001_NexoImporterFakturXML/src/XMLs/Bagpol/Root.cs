@@ -5,10 +5,7 @@ using zenrilor.PreEncjeERP;
 
 namespace NexoImporterFakturXML.XMLs.Bagpol
 {
-    /// <summary>
-    /// Root Root in its own XML namespace, so AB's Root, tried earlier, does not take these files.
-    /// </summary>
-    [XmlRoot(ElementName = "Root", Namespace = "urn:Bagpol")]
+    [XmlRoot(ElementName = "Root")]
     public class Root
     {
         [XmlElement(ElementName = "DOKUMENT")]

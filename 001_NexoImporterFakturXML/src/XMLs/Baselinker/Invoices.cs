@@ -1,17 +1,24 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace NexoImporterFakturXML.XMLs.Baselinker
 {
     /// <summary>
-    /// Several invoices in one file. Shares the Invoices root with the Netkom layout, which is
-    /// tried first, so this layout is told apart by its XML namespace.
+    /// Several invoices in one file.
     /// </summary>
-    [XmlRoot(ElementName = "Invoices", Namespace = "urn:Baselinker")]
+    [XmlRoot(ElementName = "Invoices")]
     public class Invoices
     {
+        /// <summary>
+        /// An array, so a file without Invoice leaves it null and the converter rejects it
+        /// (a List is always created); the converter reads Invoice below.
+        /// </summary>
         [XmlElement(ElementName = "Invoice")]
-        public List<Invoice> Invoice { get; set; }
+        public Invoice[] InvoiceTablica { get; set; }
+
+        [XmlIgnore]
+        public List<Invoice> Invoice => InvoiceTablica?.ToList();
     }
 
     /// <summary>

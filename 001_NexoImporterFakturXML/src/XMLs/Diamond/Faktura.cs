@@ -4,10 +4,10 @@ using System.Xml.Serialization;
 namespace NexoImporterFakturXML.XMLs.Diamond
 {
     /// <summary>
-    /// Root Faktura in its own XML namespace, so the earlier Faktura layouts do not take these
-    /// files. Every value is text; the converter parses it.
+    /// The KSeF e-invoice FA(1), in its own XML namespace, which its child elements share. Every
+    /// value is text; the converter parses it.
     /// </summary>
-    [XmlRoot(ElementName = "Faktura", Namespace = "urn:Diamond")]
+    [XmlRoot(ElementName = "Faktura", Namespace = "http://crd.gov.pl/wzor/2021/11/29/11089/")]
     public class Faktura
     {
         [XmlElement(ElementName = "Naglowek")]
@@ -71,6 +71,9 @@ namespace NexoImporterFakturXML.XMLs.Diamond
 
         [XmlElement(ElementName = "Miejscowosc")]
         public string Miejscowosc { get; set; }
+
+        [XmlElement(ElementName = "KodPocztowy")]
+        public string KodPocztowy { get; set; }
     }
 
     [XmlRoot(ElementName = "Fa")]

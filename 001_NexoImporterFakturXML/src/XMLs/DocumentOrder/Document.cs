@@ -5,11 +5,7 @@ using zenrilor.PreEncjeERP;
 
 namespace NexoImporterFakturXML.XMLs.DocumentOrder
 {
-    /// <summary>
-    /// Root Document in its own XML namespace, so XMLs.Document, tried earlier, does not take
-    /// these files.
-    /// </summary>
-    [XmlRoot(ElementName = "Document", Namespace = "urn:DocumentOrder")]
+    [XmlRoot(ElementName = "Document")]
     public class Document
     {
         [XmlElement(ElementName = "Order")]

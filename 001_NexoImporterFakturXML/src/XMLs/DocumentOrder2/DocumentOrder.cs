@@ -4,10 +4,9 @@ using System.Xml.Serialization;
 namespace NexoImporterFakturXML.XMLs.DocumentOrder2
 {
     /// <summary>
-    /// Root DocumentOrder in its own XML namespace, so Carrefour's DocumentOrder, tried earlier,
-    /// does not take these files. Every value is text.
+    /// Every value is text.
     /// </summary>
-    [XmlRoot(ElementName = "DocumentOrder", Namespace = "urn:DocumentOrder2")]
+    [XmlRoot(ElementName = "DocumentOrder")]
     public class DocumentOrder
     {
         [XmlElement(ElementName = "OrderHeader")]

@@ -49,7 +49,10 @@ namespace NexoImporterFakturXML.XMLs.DokPozycjaBezKh
         public string Faktura { get; set; }
         [XmlElement(ElementName = "Data")]
         public string Data { get; set; }
+        /// <summary>
+        /// An array, so a file without POZYCJA leaves it null and the converter rejects it.
+        /// </summary>
         [XmlElement(ElementName = "POZYCJA")]
-        public List<POZYCJA> POZYCJA { get; set; }
+        public POZYCJA[] POZYCJA { get; set; }
     }
 }

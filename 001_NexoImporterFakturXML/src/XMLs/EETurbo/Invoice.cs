@@ -39,11 +39,9 @@ namespace NexoImporterFakturXML.XMLs.EETurbo
     }
 
     /// <summary>
-    /// Other layouts read earlier also use the root Invoice, so this one is told apart by the
-    /// namespace urn:EETurbo, which its child elements share. Seller and buyer data sit flat in
-    /// the root.
+    /// Seller and buyer data sit flat in the root.
     /// </summary>
-    [XmlRoot(ElementName = "Invoice", Namespace = "urn:EETurbo")]
+    [XmlRoot(ElementName = "Invoice")]
     public class Invoice
     {
         [XmlElement(ElementName = "Number")]

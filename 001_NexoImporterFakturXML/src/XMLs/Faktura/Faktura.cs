@@ -5,11 +5,7 @@ using zenrilor.PreEncjeERP;
 
 namespace NexoImporterFakturXML.XMLs.Faktura
 {
-    /// <summary>
-    /// Root Faktura in its own XML namespace, so Mistral's Faktura, tried earlier, does not take
-    /// these files.
-    /// </summary>
-    [XmlRoot(ElementName = "Faktura", Namespace = "urn:Faktura")]
+    [XmlRoot(ElementName = "Faktura")]
     public class Faktura
     {
         [XmlElement(ElementName = "Naglowek")]

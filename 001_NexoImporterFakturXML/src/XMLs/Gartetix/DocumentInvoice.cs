@@ -7,7 +7,7 @@ namespace NexoImporterFakturXML.XMLs.Gartetix
     /// Every field is kept as text: the EDI document takes the dates as they stand and the
     /// converter parses the amounts. Seller and Buyer share one party shape.
     /// </summary>
-    [XmlRoot(ElementName = "DocumentInvoice", Namespace = "urn:Gartetix")]
+    [XmlRoot(ElementName = "DocumentInvoice")]
     public class DocumentInvoice
     {
         public Naglowek InvoiceHeader { get; set; }

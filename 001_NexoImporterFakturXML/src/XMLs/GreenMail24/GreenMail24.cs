@@ -13,7 +13,7 @@ namespace NexoImporterFakturXML.XMLs
     {
         public string Id { get; set; }
         public string NumerDokumentu { get; set; }
-        public DateTime DataPłatności { get; set; }
+        public DateTime? DataPłatności { get; set; }
         public DateTime DataWystawienia { get; set; }
         public DateTime DataSprzedaży { get; set; }
         public Kwota KwotaRazem { get; set; }

@@ -155,10 +155,9 @@ namespace NexoImporterFakturXML.XMLs.ISDOC_CZ
     }
 
     /// <summary>
-    /// Other layouts read earlier also use the root Invoice, so this one is told apart by the
-    /// namespace urn:ISDOC_CZ, which its child elements share.
+    /// ISDOC 6, in its own XML namespace, which its child elements share.
     /// </summary>
-    [XmlRoot(ElementName = "Invoice", Namespace = "urn:ISDOC_CZ")]
+    [XmlRoot(ElementName = "Invoice", Namespace = "http://isdoc.cz/namespace/2013")]
     public class Invoice
     {
         [XmlElement(ElementName = "ID")]

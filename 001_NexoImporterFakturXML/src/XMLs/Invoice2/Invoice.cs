@@ -3,11 +3,7 @@ using System.Xml.Serialization;
 
 namespace NexoImporterFakturXML.XMLs.Invoice2
 {
-    /// <summary>
-    /// Shares the Invoice root with the Latex layout, which is tried first, so this layout is told
-    /// apart by its XML namespace.
-    /// </summary>
-    [XmlRoot(ElementName = "Invoice", Namespace = "urn:Invoice2")]
+    [XmlRoot(ElementName = "Invoice")]
     public class Invoice
     {
         [XmlElement(ElementName = "InvoiceHeader")]

@@ -4,10 +4,9 @@ using System.Xml.Serialization;
 namespace NexoImporterFakturXML.XMLs.InvoiceHydro
 {
     /// <summary>
-    /// Root Invoice in its own XML namespace, so the earlier Invoice layouts do not take these
-    /// files. Every value is text; the converter parses it.
+    /// Every value is text; the converter parses it.
     /// </summary>
-    [XmlRoot(ElementName = "Invoice", Namespace = "urn:InvoiceHydro")]
+    [XmlRoot(ElementName = "Invoice")]
     public class Invoice
     {
         [XmlElement(ElementName = "Header")]

@@ -42,7 +42,7 @@ namespace NexoImporterFakturXML.XMLs.Kamsoft
 
     /// <summary>
     /// Dates and the total are parsed by XmlSerializer (XML dates, dot separator), so empty text
-    /// fails the whole load.
+    /// fails the whole load; a missing due date stays null.
     /// </summary>
     [XmlRoot(ElementName = "Naglowek")]
     public class Naglowek
@@ -57,7 +57,7 @@ namespace NexoImporterFakturXML.XMLs.Kamsoft
         public DateTime Datasprzedazy { get; set; }
 
         [XmlElement(ElementName = "Terminplatnosci")]
-        public DateTime Terminplatnosci { get; set; }
+        public DateTime? Terminplatnosci { get; set; }
 
         [XmlElement(ElementName = "Wartoscbrutto")]
         public decimal Wartoscbrutto { get; set; }

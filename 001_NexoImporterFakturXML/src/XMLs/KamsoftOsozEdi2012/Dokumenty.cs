@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using zenrilor.PreEncjeERP;
 
@@ -112,8 +113,15 @@ namespace NexoImporterFakturXML.XMLs.KamsoftOsozEdi2012
     [XmlRoot(ElementName = "Faktury")]
     public class Faktury
     {
+        /// <summary>
+        /// An array, so a file without Faktura leaves it null and the converter rejects it
+        /// (a List is always created); the converter reads Faktura below.
+        /// </summary>
         [XmlElement(ElementName = "Faktura")]
-        public List<Faktura> Faktura { get; set; }
+        public Faktura[] FakturaTablica { get; set; }
+
+        [XmlIgnore]
+        public List<Faktura> Faktura => FakturaTablica?.ToList();
     }
 
     [XmlRoot(ElementName = "Faktura")]

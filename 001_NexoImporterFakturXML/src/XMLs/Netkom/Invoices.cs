@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace NexoImporterFakturXML.XMLs.Netkom
@@ -99,7 +100,14 @@ namespace NexoImporterFakturXML.XMLs.Netkom
     [XmlRoot(ElementName = "Invoices")]
     public class Invoices
     {
+        /// <summary>
+        /// An array, so a file without Invoice leaves it null and the converter rejects it
+        /// (a List is always created); the converter reads Invoice below.
+        /// </summary>
         [XmlElement(ElementName = "Invoice")]
-        public List<Invoice> Invoice { get; set; }
+        public Invoice[] InvoiceTablica { get; set; }
+
+        [XmlIgnore]
+        public List<Invoice> Invoice => InvoiceTablica?.ToList();
     }
 }

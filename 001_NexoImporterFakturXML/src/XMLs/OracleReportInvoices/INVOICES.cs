@@ -1,19 +1,26 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using zenrilor.PreEncjeERP;
 
 namespace NexoImporterFakturXML.XMLs.OracleReportInvoices
 {
     /// <summary>
-    /// Root INVOICES in its own XML namespace, so WortmannInvoice's INVOICES, tried earlier, does
-    /// not take these files. Every INVOICE of the report is kept, in file order.
+    /// Every INVOICE of the report is kept, in file order.
     /// </summary>
-    [XmlRoot(ElementName = "INVOICES", Namespace = "urn:OracleReportInvoices")]
+    [XmlRoot(ElementName = "INVOICES")]
     public class INVOICES
     {
+        /// <summary>
+        /// An array, so a file without INVOICE leaves it null and the converter rejects it
+        /// (a List is always created); the converter reads INVOICE below.
+        /// </summary>
         [XmlElement(ElementName = "INVOICE")]
-        public List<INVOICE> INVOICE { get; set; }
+        public INVOICE[] INVOICETablica { get; set; }
+
+        [XmlIgnore]
+        public List<INVOICE> INVOICE => INVOICETablica?.ToList();
     }
 
     [XmlRoot(ElementName = "INVOICE")]

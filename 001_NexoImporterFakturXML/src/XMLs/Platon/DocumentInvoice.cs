@@ -3,11 +3,7 @@ using System.Xml.Serialization;
 
 namespace NexoImporterFakturXML.XMLs.Platon
 {
-    /// <summary>
-    /// Shares the DocumentInvoice root with the Wapro layout, which is tried first, so this layout
-    /// is told apart by its XML namespace.
-    /// </summary>
-    [XmlRoot(ElementName = "DocumentInvoice", Namespace = "urn:Platon")]
+    [XmlRoot(ElementName = "DocumentInvoice")]
     public class DocumentInvoice
     {
         [XmlElement(ElementName = "InvoiceHeader")]

@@ -8,6 +8,6 @@ namespace NexoImporterFakturXML.XMLs.Proman
     /// XmlSerializer requires when a class and its base share a name.
     /// </summary>
     [XmlType(TypeName = "Proman")]
-    [XmlRoot(ElementName = "DocumentInvoice", Namespace = "urn:Gartetix")]
+    [XmlRoot(ElementName = "DocumentInvoice")]
     public class DocumentInvoice : Gartetix.DocumentInvoice { }
 }

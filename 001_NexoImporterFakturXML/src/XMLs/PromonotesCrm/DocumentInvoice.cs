@@ -3,11 +3,7 @@ using System.Xml.Serialization;
 
 namespace NexoImporterFakturXML.XMLs.PromonotesCrm
 {
-    /// <summary>
-    /// Shares the DocumentInvoice root with the Wapro and Platon layouts, so it is told apart by
-    /// its XML namespace.
-    /// </summary>
-    [XmlRoot(ElementName = "DocumentInvoice", Namespace = "urn:PromonotesCrm")]
+    [XmlRoot(ElementName = "DocumentInvoice")]
     public class DocumentInvoice
     {
         [XmlElement(ElementName = "InvoiceHeader")]

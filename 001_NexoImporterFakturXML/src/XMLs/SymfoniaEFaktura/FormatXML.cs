@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using zenrilor.PreEncjeERP;
 
@@ -10,8 +11,15 @@ namespace NexoImporterFakturXML.XMLs.SymfoniaEFaktura
     [XmlRoot(ElementName = "FormatXML")]
     public class FormatXML
     {
+        /// <summary>
+        /// An array, so a file without DokumentHandlowy leaves it null and the converter rejects it
+        /// (a List is always created); the converter reads DokumentHandlowy below.
+        /// </summary>
         [XmlElement(ElementName = "DokumentHandlowy")]
-        public List<DokumentHandlowy> DokumentHandlowy { get; set; }
+        public DokumentHandlowy[] DokumentHandlowyTablica { get; set; }
+
+        [XmlIgnore]
+        public List<DokumentHandlowy> DokumentHandlowy => DokumentHandlowyTablica?.ToList();
     }
 
     /// <summary>

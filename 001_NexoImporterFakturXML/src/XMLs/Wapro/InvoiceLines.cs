@@ -73,8 +73,11 @@ namespace NexoImporterFakturXML.XMLs.Wapro
     [XmlRoot(ElementName = "InvoiceLines")]
     public class InvoiceLines
     {
+        /// <summary>
+        /// An array, so InvoiceLines without Line leaves it null and the converter throws.
+        /// </summary>
         [XmlElement(ElementName = "Line")]
-        public List<Line> Line { get; set; }
+        public Line[] Line { get; set; }
     }
 
 }
