@@ -402,12 +402,12 @@ namespace NexoHelper
                         {
                             wartNetto = preDokument.Produkty[i].WartoscCalejPozycjiNetto;
                         }
-                        if (preDokument.Produkty[i].WartoscCalejPozycjiNettoZRabatem > -1)
+                        if (wartNetto > -1)
                         {
                             // When no unit price is set, it is derived from the total, e.g. 100 /
                             // 3 = 33.333...; the total is then set separately, so it stays exact
-                            // despite rounding.
-                            if (pozycja.Cena.NettoPrzedRabatem <= 0)
+                            // despite rounding. A zero quantity leaves the price unset.
+                            if (pozycja.Cena.NettoPrzedRabatem <= 0 && iloscZaokraglona != 0)
                             {
                                 pozycja.Cena.NettoPoRabacie = wartNetto / iloscZaokraglona;
                             }
@@ -558,11 +558,13 @@ namespace NexoHelper
                     decimal doZaplaty = (decimal)dok.Dane.KwotaDoZaplaty;
                     doZaplaty *= (decimal?)dok.Dane.KursWalutyDokumentu?.Kurs ?? 1;
                     doZaplaty = decimal.Round(doZaplaty, (int)dok.Dane.Waluta.PrecyzjaCeny, MidpointRounding.AwayFromZero);
-                    // For a Rachunek with an advance, the amount paid is used as the amount to
-                    // pay, replacing the converted total.
+                    // The payment's document amount is the unconverted amount to pay. For a Rachunek
+                    // with an advance, the amount paid replaces both.
+                    var kwotaDokumentu = dok.Dane.KwotaDoZaplaty;
                     if (preDokument.TypDokumentu == zenrilor.PreEncjeERP.ETypDokumentu_HandloMag.Rachunek && preDokument.WartoscWplacona > 0)
                     {
                         doZaplaty = (decimal)((InsERT.Moria.Dokumenty.Logistyka.IDokumentSprzedazy)dok).Dane.AspektZaliczki.Zaliczka;
+                        kwotaDokumentu = doZaplaty;
                     }
                     if (!Ustawienia.IgnorujFormePlatnosci)
                     {
@@ -605,9 +607,9 @@ namespace NexoHelper
                                         catch (Exception) { }
                                     }
                                     // The payment's document amount is set to the unconverted
-                                    // amount to pay, while the amount passed when the payment was
-                                    // created is the converted one.
-                                    nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = dok.Dane.KwotaDoZaplaty;
+                                    // amount to pay (or the advance), while the amount passed when
+                                    // the payment was created is the converted one.
+                                    nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = kwotaDokumentu;
                                 }
                                 else if (platnoscOdroczona != null)
                                 {
@@ -624,7 +626,7 @@ namespace NexoHelper
                                             }
                                             catch (Exception) { }
                                         }
-                                        nowaPlatnosc.KwotaDokumentu = dok.Dane.KwotaDoZaplaty;
+                                        nowaPlatnosc.KwotaDokumentu = kwotaDokumentu;
                                     }
                                     else
                                     {
@@ -642,7 +644,7 @@ namespace NexoHelper
                                                 }
                                                 catch (Exception) { }
                                             }
-                                            nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = dok.Dane.KwotaDoZaplaty;
+                                            nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = kwotaDokumentu;
                                         }
                                     }
                                 }
@@ -671,7 +673,7 @@ namespace NexoHelper
                                         }
                                         catch (Exception) { }
                                     }
-                                    nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = dok.Dane.KwotaDoZaplaty;
+                                    nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = kwotaDokumentu;
                                 }
                                 else
                                 {

@@ -193,6 +193,7 @@ namespace NexoHelper
                     {
                         Rozszerzenia.WypiszBledy(newJM);
                         newJM.Dispose();
+                        towar.Dispose();
                         // An item is not created without its unit. The exception carries the nexo
                         // errors collected just above.
                         throw new Exception($"Nie udało się dodać jednostki miary \"{preTowar.UnitOfMeasure}\". Błąd z nexo: {Rozszerzenia.getBledy()}");

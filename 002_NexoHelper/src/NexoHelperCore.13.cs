@@ -363,8 +363,9 @@ namespace NexoHelper
             else
             {
                 // A null rate is replaced with "" so the message reads cleanly. Throwing here
-                // happens before Zapisz, so the product is not saved.
+                // happens before Zapisz, so the product is released and not saved.
                 if (preTowar.Vat == null) preTowar.Vat = "";
+                asorty.Dispose();
                 throw new Exception($"Stawka VAT: {preTowar.Vat} nie istnieje w bazie nexo. Dodaj stawkę.");
             }
 
@@ -390,6 +391,7 @@ namespace NexoHelper
                     else
                     {
                         jnowa.WypiszBledy();
+                        asorty.Dispose();
                         throw new Exception($"Nie udało się dodać jednostki miary \"{preTowar.JM}\". Błąd z nexo: {Rozszerzenia.getBledy()}");
                     }
                 }

@@ -277,7 +277,7 @@ namespace NexoHelper
                     Description = product.Opis,
                     EAN = jednostkaMagazynowa.PodstawowyKodKreskowy?.Kod,
                     UnitOfMeasure = jednostkaMagazynowa.JednostkaMiary.Symbol,
-                    Amount = product.Wartosc.NettoPrzedRabatem,
+                    Amount = product.Wartosc.NettoPoRabacie,
                     AmountWithTax = product.Wartosc.BruttoPoRabacie,
                     Quantity = product.Ilosc,
                     UnitPrice = product.Cena.NettoPrzedRabatem,

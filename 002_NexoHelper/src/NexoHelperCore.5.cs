@@ -55,7 +55,7 @@ namespace NexoHelper
             else if (type == ERodzajTransakcjiVAT.ZakupWewnatrz)
                 return transVatManager.DaneDomyslne.WewnatrzwspolnotoweNabycieTowarow;
             else if (type == ERodzajTransakcjiVAT.ZakupUslugiZagraniczne)
-                return transVatManager.DaneDomyslne.WewnatrzwspolnotoweNabycieTowarow;
+                return transVatManager.DaneDomyslne.ImportUslugPodatnikiemUslugobiorca;
             else if (type == ERodzajTransakcjiVAT.ZakupWewnatrzSzComp)
                 return transVatManager.DaneDomyslne.WewnatrzwspolnotoweNabycieTowarow;                            
             else if (type == ERodzajTransakcjiVAT.A13TrojstronnaNabycie)

@@ -618,9 +618,18 @@ namespace NexoHelper
 
             // Lines, warehouse and unit are filled only after the header and recalculation mode
             // are set, so the lines are priced under that mode.
-            PrzygotujDokument(demo, dokument, eDocument, Magazynek, OJ, KontrahentData);
-            // This is the last cancellation point. Past it, the document is saved.
-            if (Worker?.CancellationPending == true) throw new Exception($"Zatrzymano przez użytkownika");
+            // This is the last cancellation point. Past it, the document is saved; before it, a
+            // stop or a failure releases the document.
+            try
+            {
+                PrzygotujDokument(demo, dokument, eDocument, Magazynek, OJ, KontrahentData);
+                if (Worker?.CancellationPending == true) throw new Exception($"Zatrzymano przez użytkownika");
+            }
+            catch
+            {
+                (dokument as IDisposable).Dispose();
+                throw;
+            }
 
             // On a failed save the errors are printed and collected before the document is
             // disposed. Contractors and products added earlier stay in place.

@@ -43,9 +43,9 @@ namespace NexoHelper
             // document.
             string numerDok = PodajNumerEDocument(preDokument)?.ToLower()?.Trim();
 
-            // Without a number, customer and warehouse there is nothing to compare against, so
-            // null is returned and no duplicate is reported.
-            if (string.IsNullOrWhiteSpace(numerDok) || podmiot == null || magazyn == null)
+            // Without a number, warehouse or (except for ZM, which needs none) customer there is
+            // nothing to compare against, so null is returned and no duplicate is reported.
+            if (string.IsNullOrWhiteSpace(numerDok) || (podmiot == null && preDokument.Type != EDocumentType.ZM) || magazyn == null)
                 return null;
 
             // Only the types listed here are checked; every other type returns null and is treated
@@ -373,7 +373,15 @@ namespace NexoHelper
             // has an address to fill.
             klient.DodajAdres(null);
 
-            WczytajDaneKontrahenta(preKontrahent, klient.Dane, czyFirma);
+            try
+            {
+                WczytajDaneKontrahenta(preKontrahent, klient.Dane, czyFirma);
+            }
+            catch
+            {
+                klient.Dispose();
+                throw;
+            }
 
             // On a failed save the errors are printed and the object is disposed before throwing,
             // so no unsaved object stays open.

@@ -88,8 +88,8 @@ namespace NexoHelper
                         // as "DE123456".
                         string kod_panstwa = (preKontrahent.TaxID[0] + "" + preKontrahent.TaxID[1])?.ToUpper();
                         string nip = preKontrahent.TaxID.Substring(2)?.Replace("-", "")?.Replace(" ", "");
-                        // A "PL" prefix leaves both NIP and NIPUE untouched, so a Polish number
-                        // written with its country prefix is never stored.
+                        // A "PL" prefix is a Polish number written with its country prefix: it
+                        // is stored as the NIP, without the prefix.
                         if (kod_panstwa != "PL") //Jesli kolejne dwie literki sa kodem państwa (Vatin uż.)
                         {
                             var panstwo = managerPanstw.Dane.Wszystkie().FirstOrDefault(x => x.KodPanstwaUE.ToUpper() == kod_panstwa);
@@ -107,6 +107,10 @@ namespace NexoHelper
                                 // contacts and bank account below are never reached.
                                 throw new Exception($"Nie udało się dodać numeru VATIN, nie znaleziono Państwa o kodzie \"{kod_panstwa}\"");
                             }
+                        }
+                        else
+                        {
+                            podmiot.NIP = NIP_SameCyfry(preKontrahent.TaxID);
                         }
                     }
                     else //Wczytaj NIP zwykły
@@ -213,7 +217,7 @@ namespace NexoHelper
                 }
                 #endregion
             }
-            catch (Exception) { }
+            catch (Exception ex) { Worker?.ReportProgress(0, new WiadomoscLoga($"Błąd podczas dodawania e-maila kontrahenta: {ex.Message}", ERodzajInfo.Blad)); }
 
             try
             {
@@ -241,7 +245,7 @@ namespace NexoHelper
                 }
                 #endregion
             }
-            catch (Exception) { }
+            catch (Exception ex) { Worker?.ReportProgress(0, new WiadomoscLoga($"Błąd podczas dodawania telefonu kontrahenta: {ex.Message}", ERodzajInfo.Blad)); }
             #endregion
 
             //Rachunki bankowe
@@ -288,7 +292,12 @@ namespace NexoHelper
                                 var dodaj = kodySWIFT.Utworz();
                                 dodaj.Dane.NazwaBanku = nazwaBanku;
                                 dodaj.Dane.Kod = preKontrahent.BankAccount_BIC;
-                                dodaj.Zapisz();
+                                if (!dodaj.Zapisz())
+                                {
+                                    dodaj.WypiszBledy();
+                                    dodaj.Dispose();
+                                    throw new Exception($"Nie udało się dodać kodu SWIFT \"{preKontrahent.BankAccount_BIC}\": {Rozszerzenia.getBledy()}");
+                                }
                                 var id = dodaj.Dane.Id;
                                 dodaj.Dispose();
 
@@ -303,7 +312,7 @@ namespace NexoHelper
                     }
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex) { Worker?.ReportProgress(0, new WiadomoscLoga($"Błąd podczas dodawania rachunku bankowego kontrahenta: {ex.Message}", ERodzajInfo.Blad)); }
             #endregion 
 
         }
@@ -566,9 +575,15 @@ namespace NexoHelper
             // to fill.
             podmiot.DodajAdres();
 
-            WczytajDaneKontrahenta(preKontrahent, podmiot.Dane);
-
-
+            try
+            {
+                WczytajDaneKontrahenta(preKontrahent, podmiot.Dane);
+            }
+            catch
+            {
+                podmiot.Dispose();
+                throw;
+            }
 
             if (podmiot.Zapisz() == false)
             {

@@ -580,10 +580,19 @@ namespace NexoHelper
 
             // Positions, warehouse and branch are applied only after the header is complete.
             // Cancellation is checked again afterwards, so a stop request here prevents the save.
-            PrzygotujDokument(demo, dokument, preDokument, magazyn, jednostkaOrganizacyjna);
-            if (Worker?.CancellationPending ?? false)
+            // A stop or a failure here releases the document.
+            try
             {
-                throw new Exception("Zatrzymano przez użytkownika");
+                PrzygotujDokument(demo, dokument, preDokument, magazyn, jednostkaOrganizacyjna);
+                if (Worker?.CancellationPending ?? false)
+                {
+                    throw new Exception("Zatrzymano przez użytkownika");
+                }
+            }
+            catch
+            {
+                dokument.Dispose();
+                throw;
             }
 
             // On a failed save the errors are written out and the object is disposed before

@@ -28,7 +28,7 @@ namespace NexoHelper
             ZakonczSfere();
 
             // Ścieżka do pliku przechowywanego tymczasowo
-            string bufor = Path.GetTempPath() + "sub_nexo_imp_xml.txt";
+            string bufor = Path.GetTempFileName();
 
             if (!File.Exists(bufor))
             {
@@ -39,12 +39,19 @@ namespace NexoHelper
 
             // Zapisujemy do tymczasowego pliku parametry połączenia
             var cfg = DanePolaczenia.Jawne(serwer, baza, autentykacja, user, pass);
-            // Connection data goes through a temp file with a fixed name, so every call overwrites
-            // the previous contents.
-            cfg.ZapiszDoTestowegoPlikuStartowego(bufor);
+            // Connection data goes through a temp file of its own, deleted as soon as it is read
+            // back, so the password is not left on disk.
+            try
+            {
+                cfg.ZapiszDoTestowegoPlikuStartowego(bufor);
 
-            // Wczytujemy informacje o połączeniu z pliku tymczasowego
-            cfg = DanePolaczenia.WczytajZTestowegoPlikuStartowego(bufor);
+                // Wczytujemy informacje o połączeniu z pliku tymczasowego
+                cfg = DanePolaczenia.WczytajZTestowegoPlikuStartowego(bufor);
+            }
+            finally
+            {
+                File.Delete(bufor);
+            }
 
             // Próba połączenia do Sfery
             var menedzerPolaczen = new MenedzerPolaczen
@@ -116,13 +123,16 @@ namespace NexoHelper
                     {
                         // The connection is closed before the handle is disposed.
                         sfera.PodajPolaczenie().Close();
-                        sfera.Dispose();
                     }
                 }
                 catch
                 {
-                    // Any failure while closing is ignored, and sfera keeps its reference.
-                    return;
+                    // Any failure while closing is ignored; the handle is still disposed below.
+                }
+                finally
+                {
+                    sfera.Dispose();
+                    sfera = null;
                 }
             }
         }

@@ -110,8 +110,9 @@ namespace NexoHelper
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Worker?.ReportProgress(0, new WiadomoscLoga($"Błąd podczas dodawania e-maila kontrahenta {preKontrahent.Nazwa}: {ex.Message}", ERodzajInfo.Blad));
             }
 
             try
@@ -135,8 +136,9 @@ namespace NexoHelper
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Worker?.ReportProgress(0, new WiadomoscLoga($"Błąd podczas dodawania telefonu kontrahenta {preKontrahent.Nazwa}: {ex.Message}", ERodzajInfo.Blad));
             }
             
 

@@ -253,7 +253,7 @@ namespace InsERT.Moria.Dokumenty.Logistyka
         public Konfiguracja FakturaVATZaliczkowa { get; internal set; }
     }
 
-    /// <summary>A document's payments; the stand-in keeps only the payment form on the document.</summary>
+    /// <summary>A document's payments; the stand-in keeps the payment form and the added payments on the document.</summary>
     public class IPlatnosciNaDokumencie
     {
         internal Dokument dokument;
@@ -264,7 +264,9 @@ namespace InsERT.Moria.Dokumenty.Logistyka
         public PlatnoscDokumentu DodajPlatnoscNatychmiastowa(FormaPlatnosci forma, decimal kwota)
         {
             dokument.FormaPlatnosci = forma;
-            return new PlatnoscDokumentu { KwotaDokumentu = kwota };
+            var platnosc = new PlatnoscDokumentu { KwotaDokumentu = kwota };
+            dokument.Platnosci.Add(platnosc);
+            return platnosc;
         }
 
         public void DodajPlatnosciDomyslne() => dokument.FormaPlatnosci = domyslna;

@@ -400,6 +400,7 @@ namespace InsERT.Moria.ModelDanych
         public int? TransakcjaHandlowaId => TransakcjaHandlowa?.Id;
         public InformacjaWSTO InformacjaTransakcjiWSTO { get; } = new InformacjaWSTO();
         public FormaPlatnosci FormaPlatnosci { get; set; }
+        public List<PlatnoscDokumentu> Platnosci { get; } = new List<PlatnoscDokumentu>();
         public SposobDostawy SposobDostawy { get; set; }
         /// <summary>Name of the delivery recipient.</summary>
         public string DostawaNazwa { get; set; }

@@ -79,6 +79,11 @@ namespace NexoImporterFakturXML.Tests
 
             Assert.Equal("PA 1", NexoHelperCore.ImportujDokument(doc, false));
             Assert.Null(Dokumenty().Single().Podmiot);
+            // The duplicate check compares documents without a buyer too.
+            doc = Plik(EDocumentType.Quote);
+            doc.Buyer = null;
+            var e = Assert.Throws<Exception>(() => NexoHelperCore.ImportujDokument(doc, false));
+            Assert.Equal("Istnieje już dokument od tego kontrahenta z tym numerem i na tym samym magazynie: PA 1", e.Message);
         }
 
         [Fact]
@@ -140,7 +145,7 @@ namespace NexoImporterFakturXML.Tests
 
             Assert.Equal((EDocumentType.Invoice, "FS 1", "FV/E/5"), (doc.Type, doc.NumberFull, doc.NumberExternal));
             Assert.Equal(("Sklep Beta", "7770002222", "Moja Firma"), (doc.Buyer.CompanyName, doc.Buyer.TaxID, doc.Seller.CompanyName));
-            Assert.Equal(new[] { "MLT-1 2 25,83", "GW-8 1,5 32,40", "Kurier 1 24,60" }, doc.Items.Select(i => $"{i.SKU} {i.Quantity:0.##} {i.AmountWithTax}"));
+            Assert.Equal(new[] { "MLT-1 2 21,00 25,83", "GW-8 1,5 30,0 32,40", "Kurier 1 20 24,60" }, doc.Items.Select(i => $"{i.SKU} {i.Quantity:0.##} {i.Amount} {i.AmountWithTax}"));
             Assert.Equal((71.00m, 11.83m, 82.83m), (doc.Summary.Subtotal, doc.Summary.Tax, doc.Summary.TotalWithTax));
         }
     }

@@ -26,10 +26,11 @@ namespace NexoImporterFakturXML.Tests
             log = SferaTestowa.ZbierajLog();
         }
 
-        /// <summary>Reads the file and imports it as MainWindow's import worker does.</summary>
-        static string Importuj(string plik, bool demo = false)
+        /// <summary>Reads the file (changed by zmien, if given) and imports it as MainWindow's import worker does.</summary>
+        static string Importuj(string plik, bool demo = false, Action<PreDokument> zmien = null)
         {
             var dok = KulturaTestow.Wczytaj<PreDokument>("Import/" + plik);
+            zmien?.Invoke(dok);
             if (dok.TypDokumentu == null || Ustawienia.NadpisujTypDokumentu)
                 dok.TypDokumentu = Ustawienia.DomyslnyTypDokumentu;
             return NexoHelperCore.ImportujFakture(dok, demo);
@@ -107,6 +108,31 @@ namespace NexoImporterFakturXML.Tests
             var dok = Zapisany(Importuj("PreDokumentBruttoEUR.xml"));
             Assert.Equal(plik.WartoscPoRabacieBrutto, dok.Wartosc.BruttoPoRabacie);
             Assert.Equal(51.01m, dok.Wartosc.NettoPoRabacie);
+        }
+
+        [Fact]
+        public void WartoscPozycji_bezCenyIWartosciPoRabacie_zWartosciPrzedRabatem()
+        {
+            var dok = Zapisany(Importuj("PreDokument.xml", zmien: d => { d.Produkty[1].CenaNettoPrzedRabatem = -1; d.Produkty[1].WartoscCalejPozycjiNetto = 45; }));
+
+            Assert.Equal((45m, 66.00m), (dok.Pozycje[1].Wartosc.NettoPoRabacie, dok.Wartosc.NettoPoRabacie));
+        }
+
+        [Fact]
+        public void ZakupUslugZagranicznych_jestImportemUslug()
+        {
+            var dok = Zapisany(Importuj("PreDokument.xml", zmien: d => d.RodzajTransakcjiVAT = ERodzajTransakcjiVAT.ZakupUslugiZagraniczne));
+
+            Assert.Same(SferaTestowa.Menedzer<ITransakcjeHandlowe>().DaneDomyslne.ImportUslugPodatnikiemUslugobiorca, dok.TransakcjaHandlowa);
+        }
+
+        [Fact]
+        public void Rachunek_zZaliczka_maPlatnoscNaKwoteWplacona()
+        {
+            Ustawienia.DomyslnyTypDokumentu = ETypDokumentu_HandloMag.Rachunek;
+
+            var dok = Zapisany(Importuj("PreDokument.xml", zmien: d => d.WartoscWplacona = 20));
+            Assert.Equal(("Gotówka", 20m), (dok.FormaPlatnosci.Nazwa, dok.Platnosci.Single().KwotaDokumentu));
         }
 
         [Fact]

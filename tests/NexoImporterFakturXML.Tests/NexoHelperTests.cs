@@ -9,6 +9,7 @@ using NexoHelper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using Xunit;
 using zenrilor.PreEncjeERP;
@@ -110,6 +111,16 @@ namespace NexoImporterFakturXML.Tests
         }
 
         [Fact]
+        public void Polaczenie_nieZostawiaDanychPolaczeniaWPlikuTymczasowym()
+        {
+            var baza = "Nexo_" + Guid.NewGuid().ToString("N");
+            NexoHelperCore.UruchomSfere("localhost", baza, false, "sa", "tajne");
+
+            Assert.Equal(baza, NexoHelperCore.sfera.PodajPolaczenie().Database);
+            Assert.DoesNotContain(Directory.GetFiles(Path.GetTempPath()), f => new FileInfo(f).Length == baza.Length && File.ReadAllText(f) == baza);
+        }
+
+        [Fact]
         public void Logowanie_zlymHaslem_jestOdrzucone()
         {
             var e = Assert.Throws<ArgumentException>(() => NexoHelperCore.ZalogujOperatoraSfery("Szef", "tajne"));
@@ -190,12 +201,14 @@ namespace NexoImporterFakturXML.Tests
         }
 
         [Fact]
-        public void KontrahentZUE_dostajeNipUE()
+        public void KontrahentZUE_dostajeNipUE_aPolskiNip()
         {
             var zPliku = NexoHelperCore.DodajPodmiot(new PreKlient { Symbol = "BETA", Nazwa = "Beta GmbH", NIP = "123456789", AdresGlowny = new PreAdres { Panstwo = "Germany" } });
             var zAdresu = NexoHelperCore.DodajPodmiot(new AddressData { CompanyName = "Gamma GmbH", TaxID = "de 987-654-321", Country = "Niemcy" });
+            var polski = NexoHelperCore.DodajPodmiot(new AddressData { CompanyName = "Delta SA", TaxID = "PL 729-000-10-46" });
 
             Assert.Equal(("DE123456789", "Niemcy"), (zPliku.NIPUE, zPliku.PanstwoRejestracji.Nazwa));
+            Assert.Equal(("7290001046", ""), (polski.NIP, polski.NIPUE));
             Assert.Equal(("DE987654321", true, "Niemcy", ""), (zAdresu.NIPUE, zAdresu.PodatnikUE, zAdresu.PanstwoRejestracji.Nazwa, zAdresu.NIP));
             Assert.Same(zAdresu, NexoHelperCore.ZnajdzPodmiot("de987654321", ERozpoznajKontrahentaWg.NIP));
         }
