@@ -331,8 +331,8 @@ namespace NexoImporterFakturXML
         /// </summary>
         private void przegladajButton_Click(object sender, RoutedEventArgs e)
         {
-            // A new selection is ignored while the previous files are still being read.
-            if (!wczytywanieWorker.IsBusy)
+            // A new selection is ignored while the previous files are still being read or imported.
+            if (!wczytywanieWorker.IsBusy && !importWorker.IsBusy)
             {
                 openFiles = new Microsoft.Win32.OpenFileDialog();
                 openFiles.Filter = "Wszystkie dostępne |*.xml;*.xls;*.csv;*.*; | Pliki XML (*.xml)|*.xml | Skoroszyt Excel 97-2003 (*.xls)|*.xls | Pliki CSV (*.csv)|*.csv";
@@ -444,7 +444,6 @@ namespace NexoImporterFakturXML
                 {
                     NexoImporterFakturXML.Properties.Settings.Default.wybranyIndexTypDok = typDokCombo.SelectedIndex;
                     NexoImporterFakturXML.Properties.Settings.Default.Save();
-                    NexoImporterFakturXML.Properties.Settings.Default.Upgrade();
                 }
                 catch { }
             }
@@ -506,7 +505,8 @@ namespace NexoImporterFakturXML
                                     string numerFakturyWSubiekcie = NexoHelperCore.ImportujFakture(plikiWczytane[i].PreDokument, demo);
                                     // A file is queued for deletion only after its document was
                                     // imported without an exception. A failed document keeps its
-                                    // file in the folder.
+                                    // file in the folder, even when another one from it was
+                                    // imported (UsunPliki checks every row).
                                     PlikiDoUsuniecia.Add(plikiWczytane[i].FullSciezka);
 
                                     importWorker.ReportProgress(Funkcje.LiczProcent(i, plikiWczytane.Count), new WiadomoscLoga("Dodano dokument " + numerFakturyWSubiekcie + " (" + plikiWczytane[i].PreDokument.PodajNumer + ")", ERodzajInfo.Sukces));
@@ -827,9 +827,9 @@ namespace NexoImporterFakturXML
         private void ReportProgres(string plik, int index, int total)
         {
             if (wczytywanieWorker.IsBusy)
-                wczytywanieWorker.ReportProgress(0, new ReportProgresDoubleInfo("Sprawdzanie plików (" + WczytywanyPlik + ")", index + 1, total));
+                wczytywanieWorker.ReportProgress(0, new ReportProgresDoubleInfo("Sprawdzanie plików (" + WczytywanyPlik + ")", index, total));
             if (importWorker.IsBusy)
-                importWorker.ReportProgress(0, new ReportProgresDoubleInfo("Sprawdzanie plików (" + WczytywanyPlik + ")", index + 1, total));
+                importWorker.ReportProgress(0, new ReportProgresDoubleInfo("Sprawdzanie plików (" + WczytywanyPlik + ")", index, total));
         }
 
         private void ReportProgresChecking(int index, int total)
@@ -2105,6 +2105,14 @@ namespace NexoImporterFakturXML
         {
             try
             {
+                // Settings left by a previous version of the program are carried over once, before
+                // they are read.
+                if (NexoImporterFakturXML.Properties.Settings.Default.wymagaUpgrade)
+                {
+                    NexoImporterFakturXML.Properties.Settings.Default.Upgrade();
+                    NexoImporterFakturXML.Properties.Settings.Default.wymagaUpgrade = false;
+                    NexoImporterFakturXML.Properties.Settings.Default.Save();
+                }
                 rozpoznajTwCombo.SelectedIndex = NexoImporterFakturXML.Properties.Settings.Default.wybranyIndexRozpTw;
                 rozpoznajKhCombo.SelectedIndex = NexoImporterFakturXML.Properties.Settings.Default.wybranyIndexRozpKh;
                 typDokCombo.SelectedIndex = NexoImporterFakturXML.Properties.Settings.Default.wybranyIndexTypDok;
@@ -2295,7 +2303,7 @@ namespace NexoImporterFakturXML
         {
             if (!LadowanieUI)
             {
-                if (!string.IsNullOrWhiteSpace(textBoxAutoOperFolder.Text) && textBoxPowtarzajAutoCo.Text.Length > 0)
+                if (!string.IsNullOrWhiteSpace(textBoxAutoOperFolder.Text) && Int32.TryParse(textBoxPowtarzajAutoCo.Text, out _))
                 {
                     autoOperFolder = textBoxAutoOperFolder.Text;
                     autoOperUstawionoSekund = Convert.ToInt32(textBoxPowtarzajAutoCo.Text);
@@ -2345,7 +2353,7 @@ namespace NexoImporterFakturXML
             }
             if (textBoxPowtarzajAutoCo.Text.Length > 0)
             {
-                if (Convert.ToInt32(textBoxPowtarzajAutoCo.Text) < 5)
+                if (!Int32.TryParse(textBoxPowtarzajAutoCo.Text, out int sekund) || sekund < 5)
                     textBoxPowtarzajAutoCo.Text = "5";
                 autoOperUstawionoSekund = Convert.ToInt32(textBoxPowtarzajAutoCo.Text);
             }
@@ -2423,8 +2431,8 @@ namespace NexoImporterFakturXML
         }
 
         /// <summary>
-        /// Deletes only files whose document was imported, and only when the option is on. Each
-        /// deletion and each failure is added to the report log, which ZapiszLogi writes
+        /// Deletes only files all of whose documents were imported, and only when the option is
+        /// on. Each deletion and each failure is added to the report log, which ZapiszLogi writes
         /// afterwards.
         /// </summary>
         private void UsunPliki()
@@ -2434,6 +2442,8 @@ namespace NexoImporterFakturXML
                 opisPracLabel2.Text = "Trwa usuwanie plików...";
                 for (int i = 0; i < PlikiDoUsuniecia.Count; i++)
                 {
+                    if (plikiWczytane.Any(p => p.FullSciezka == PlikiDoUsuniecia[i] && p.Status != "Zapisano"))
+                        continue;
                     try
                     {
                         File.Delete(PlikiDoUsuniecia[i]);
@@ -2483,7 +2493,7 @@ namespace NexoImporterFakturXML
             builder.Provider = "Microsoft.Jet.OleDb.4.0";
             builder.DataSource = path;
             builder["Extended Properties"] = "Excel 8.0;HDR=YES;IMEX=1";
-            System.Data.OleDb.OleDbConnection excel = new System.Data.OleDb.OleDbConnection(builder.ConnectionString);
+            using System.Data.OleDb.OleDbConnection excel = new System.Data.OleDb.OleDbConnection(builder.ConnectionString);
             excel.Open();
             string sheetName = excel.GetOleDbSchemaTable(System.Data.OleDb.OleDbSchemaGuid.Tables, null).Rows[0]["TABLE_NAME"].ToString();
             // A "]" in the sheet name is doubled so that the bracketed name stays valid in the

@@ -10,6 +10,10 @@ namespace NexoImporterFakturXML.Properties
     {
         public static Settings Default { get; } = (Settings)Synchronized(new Settings());
 
+        /// <summary>True until the settings of a previous version have been carried over (Upgrade).</summary>
+        [UserScopedSetting, DefaultSettingValue("True")]
+        public bool wymagaUpgrade { get { return (bool)this["wymagaUpgrade"]; } set { this["wymagaUpgrade"] = value; } }
+
         [UserScopedSetting, DefaultSettingValue("0")]
         public int wybranyIndexRozpTw { get { return (int)this["wybranyIndexRozpTw"]; } set { this["wybranyIndexRozpTw"] = value; } }
 
