@@ -2,6 +2,7 @@ using erpLinker_EDI_XML;
 using NexoImporterFakturXML.XMLs;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Xunit;
@@ -72,6 +73,17 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal((1m, 1200.5m), (p2.Ilosc, p2.CenaNettoPoRabacie));
         }
 
+        [Fact]
+        public void Brw_OstatniaPozycjaWOstatnimWierszu()
+        {
+            var dt = CzytajCsv("brw.csv");
+            dt.Rows.RemoveAt(dt.Rows.Count - 1); // no "Razem" row after the products
+
+            var dok = PreDokumentConverter.ConvertBrw(dt);
+
+            Assert.Equal(new[] { "SZ-100", "AB12" }, dok.Produkty.Select(p => p.Towar.Symbol));
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -90,6 +102,7 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal(EDocumentType.PurchaseInvoice, doc.Type);
             Assert.Equal(("Meble Kowalski", "7770002222"), (doc.Buyer.CompanyName, doc.Buyer.TaxID));
             Assert.Null(doc.Seller);
+            Assert.Null(doc.DeliveryAddress);
             Assert.Equal((1050m, 1269m), (doc.Summary.Subtotal, doc.Summary.TotalWithTax));
             var poz = doc.Items;
             Assert.Equal(new[] { "SZ-100", "KOM-1" }, poz.Select(p => p.SKU));
@@ -110,12 +123,29 @@ namespace NexoImporterFakturXML.Tests
         }
 
         [Fact]
-        public void Eurocash_CsvDajeDokumentZPozycjami()
+        public void Excel_CenaNieBedacaLiczba_NieDajeDokumentu()
+        {
+            var dt = Arkusz(new[] { "SKU", "Quantity", "UnitPrice" }, new[] { "A", "1", "10" }, new[] { "B", "2", "12,50 zł" });
+
+            var blad = Assert.Throws<System.Exception>(() => PreDokumentConverter.ConvertExcel(dt));
+
+            Assert.Contains("UnitPrice", blad.Message);
+        }
+
+        /// <summary>The sheet's numbers read the same whatever the machine's decimal separator.</summary>
+        [Theory]
+        [InlineData("pl-PL")]
+        [InlineData("en-US")]
+        public void Eurocash_CsvDajeDokumentZPozycjami(string kultura)
         {
             var dt = CzytajCsv("eurocash.csv");
             Assert.Equal("FP", dt.Rows[3][0].ToString());
 
-            var dok = PreDokumentConverter.ConvertFromEurocash(dt);
+            var poprzednia = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo(kultura);
+            zenrilor.PreEncjeERP.PreDokument dok;
+            try { dok = PreDokumentConverter.ConvertFromEurocash(dt); }
+            finally { CultureInfo.CurrentCulture = poprzednia; }
 
             Assert.Equal((new System.DateTime(2024, 4, 2), "FV/EC/77", "przelew"), (dok.DataUtworzenia, dok.NumerZewnetrzny, dok.RodzajPlatnosci));
             Assert.Equal(("5260001111", "Eurocash S.A.", "Komorniki"), (dok.Klient.NIP, dok.Klient.Nazwa, dok.Klient.AdresGlowny.Miasto));

@@ -77,6 +77,18 @@ namespace NexoImporterFakturXML.Tests
         }
 
         [Fact]
+        public void Delha_rabatJedenProcentIBrakCenyNetto_dajaPozycje()
+        {
+            var dok = PreDokumentConverter.Convert(KulturaTestow.Wczytaj<XMLs.Delha.DOKUMENT>("C6/DelhaRabaty.xml"));
+
+            // 99 after a 1% discount was 100 before it; a line without a net price leaves both
+            // prices not given (-1).
+            Assert.Equal(new[] { 100m, -1m }, dok.Produkty.Select(p => p.CenaNettoPrzedRabatem));
+            Assert.Equal(new[] { 99m, -1m }, dok.Produkty.Select(p => p.CenaNettoPoRabacie));
+            Assert.Equal(new[] { 2m, 3m }, dok.Produkty.Select(p => p.Ilosc));
+        }
+
+        [Fact]
         public void Ceneo_listaProduktow_dajeProduktyZCenamiIStanem()
         {
             var dok = PreDokumentConverter.Convert(KulturaTestow.Wczytaj<XMLs.Ceneo.List>("C6/Ceneo.xml"));

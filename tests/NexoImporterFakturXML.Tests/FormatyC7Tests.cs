@@ -85,8 +85,9 @@ namespace NexoImporterFakturXML.Tests
             var doc = PreDokumentConverter.Convert(Wczytaj<XMLs.ISDOC_CZ.Invoice>("C7/ISDOC_CZ.xml"));
 
             Assert.Equal("CZ-2024-0042", doc.NumerZewnetrzny);
-            Assert.Equal(new DateTime(2024, 9, 10), doc.DataUtworzenia);
-            Assert.Equal(new DateTime(2024, 9, 12), doc.DataDostawy);
+            // Issued on the 12th, taxable supply (DUZP) on the 10th.
+            Assert.Equal(new DateTime(2024, 9, 12), doc.DataUtworzenia);
+            Assert.Equal(new DateTime(2024, 9, 10), doc.DataDostawy);
             Assert.Equal(new DateTime(2024, 9, 26), doc.TerminPlatnosci);
             Assert.Equal("Kredyt kupiecki", doc.RodzajPlatnosci);
             Assert.Equal(909.32m, doc.WartoscPoRabacieBrutto);
@@ -100,6 +101,17 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal(250.50m, poz.CenaNettoPoRabacie);
             Assert.Equal(3m, poz.Ilosc);
             Assert.Equal(21m, poz.Vat);
+        }
+
+        /// <summary>The tax point date is optional in ISDOC.</summary>
+        [Fact]
+        public void ISDOC_CZ_BezDatyDUZP_DajeDokument()
+        {
+            var doc = PreDokumentConverter.Convert(Wczytaj<XMLs.ISDOC_CZ.Invoice>("C7/ISDOC_CZBezDUZP.xml"));
+
+            Assert.Equal(new DateTime(2024, 9, 13), doc.DataUtworzenia);
+            Assert.Null(doc.DataDostawy);
+            Assert.Equal(10m, Assert.Single(doc.Produkty).CenaNettoPoRabacie);
         }
 
         [Fact]
@@ -131,6 +143,7 @@ namespace NexoImporterFakturXML.Tests
             Assert.Equal("EE/101/2024", dok.NumberExternal);
             Assert.Equal("2024-06-03", dok.CreationDate);
             Assert.Equal("2024-06-17", dok.PaymentDueDate);
+            Assert.Equal("Kredyt kupiecki", dok.PaymentTypeName);
             Assert.Equal("EUR", dok.Currency);
             Assert.Equal(200m, dok.Summary.Subtotal);
             Assert.Equal(246m, dok.Summary.TotalWithTax);

@@ -499,7 +499,7 @@ namespace NexoImporterFakturXML.XMLs
                     produkt.CenaNettoPrzedRabatem = PobierzDecimal(item.CENY.POCZATKOWA_WAL_DOKUMENTU);
                     produkt.CenaNettoPoRabacie = produkt.CenaNettoPrzedRabatem;
                 }
-                if (!string.IsNullOrWhiteSpace(item.STAWKA_VAT.STAWKA))
+                if (!string.IsNullOrWhiteSpace(item.STAWKA_VAT?.STAWKA))
                 {
                     produkt.Vat = PobierzDecimal(item.STAWKA_VAT.STAWKA);
                 }

@@ -9,6 +9,7 @@ using NexoImporterFakturXML.XMLs.Wapro;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace NexoImporterFakturXML.XMLs
 {
@@ -526,16 +527,16 @@ namespace NexoImporterFakturXML.XMLs
                         Vat = dTable.Rows[i][6].ToString()
                     }
                 };
-                // Dots are turned into commas before parsing, so "2.5" is read as 2,5 under a
-                // comma-decimal culture. The parse follows the current culture. A value that fails
-                // to parse leaves the quantity at its default.
-                if (decimal.TryParse(dTable.Rows[i][4].ToString()?.Replace(".", ","), out decimal decVal))
+                // Dots are turned into commas before parsing, so "2.5" is read as 2,5. The parse
+                // follows the sheet's Polish comma decimal, whatever the current culture. A value
+                // that fails to parse leaves the quantity at its default.
+                if (decimal.TryParse(dTable.Rows[i][4].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal decVal))
                 {
                     pozycja.Ilosc = decVal;
                 }
                 // Only the discounted net price is set from the sheet. The price before discount
                 // stays at its default.
-                if (decimal.TryParse(dTable.Rows[i][5].ToString()?.Replace(".", ","), out decimal decValNetto))
+                if (decimal.TryParse(dTable.Rows[i][5].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal decValNetto))
                 {
                     pozycja.CenaNettoPoRabacie = decValNetto;
                 }

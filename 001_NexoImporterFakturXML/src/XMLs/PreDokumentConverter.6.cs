@@ -215,12 +215,12 @@ namespace NexoImporterFakturXML.XMLs
                     prePozycja.CenaNettoPoRabacie = pozycja.CENA_NETTField.Value;
                 }
                 prePozycja.Vat = pozycja.PROC_VATField;
-                if (pozycja.PROC_RABATField.HasValue && pozycja.PROC_RABATField > 0m)
+                if (pozycja.CENA_NETTField.HasValue && pozycja.PROC_RABATField.HasValue && pozycja.PROC_RABATField > 0m)
                 {
-                    // A discount above 1 is read as a percentage and scaled to a fraction, e.g. 20
-                    // becomes 0.20. A value of 1 or less is taken as already fractional. The field
-                    // on the source object is overwritten.
-                    if (pozycja.PROC_RABATField.Value > 1)
+                    // A discount of 1 or above is read as a percentage and scaled to a fraction,
+                    // e.g. 20 becomes 0.20. A value below 1 is taken as already fractional. The
+                    // field on the source object is overwritten.
+                    if (pozycja.PROC_RABATField.Value >= 1)
                     {
                         pozycja.PROC_RABATField = pozycja.PROC_RABATField.Value / 100;
                     }

@@ -181,9 +181,9 @@ namespace NexoImporterFakturXML.XMLs
             if (!string.IsNullOrWhiteSpace(xml.Currency))
                 DocumentX.Currency = xml.Currency;
 
-            // DeliveryDate is never assigned in this converter, so this comparison uses its
-            // default value and not a date from the file.
-            if (DocumentX.DeliveryDateField < DocumentX.PaymentDueDateField)
+            // DeliveryDate is never assigned in this converter, so the due date is compared with
+            // the sale date kept as CreationDate.
+            if (DocumentX.CreationDateField < DocumentX.PaymentDueDateField)
             {
                 DocumentX.PaymentTypeName = "Kredyt kupiecki";
             }
@@ -441,11 +441,12 @@ namespace NexoImporterFakturXML.XMLs
             PreDokument doc = new PreDokument();
 
             doc.NumerZewnetrzny = xml.ID;
-            // This due date is assigned without .Value, so a missing payment block leaves it null,
-            // while the two dates below still throw if they cannot be read.
+            // The due date and the optional tax point date are assigned without .Value, so a
+            // missing payment block or tax point date leaves them null, while the issue date
+            // below still throws if it cannot be read.
             doc.TerminPlatnosci = Funkcje.PobierzDate(xml.PaymentMeans?.Payment?.FirstOrDefault()?.Details?.PaymentDueDate);
-            doc.DataUtworzenia = Funkcje.PobierzDate(xml.TaxPointDate).Value;
-            doc.DataDostawy = Funkcje.PobierzDate(xml.IssueDate).Value;
+            doc.DataUtworzenia = Funkcje.PobierzDate(xml.IssueDate).Value;
+            doc.DataDostawy = Funkcje.PobierzDate(xml.TaxPointDate);
             if (xml.LegalMonetaryTotal != null)
             {
                 doc.WartoscPoRabacieBrutto = xml.LegalMonetaryTotal.TaxInclusiveAmountField;

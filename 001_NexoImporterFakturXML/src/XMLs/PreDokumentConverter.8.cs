@@ -95,7 +95,7 @@ namespace NexoImporterFakturXML.XMLs
                     rowId = rowId + 1;
                     valueToNextIteration = dTable.Rows[rowId][0]?.ToString()?.Replace(" ", "");
                 }
-                catch { }
+                catch { valueToNextIteration = null; }
             }
 
 

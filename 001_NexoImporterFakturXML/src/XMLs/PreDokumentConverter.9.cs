@@ -38,9 +38,8 @@ namespace NexoImporterFakturXML.XMLs
             for (int x = 0; x < dTable.Rows.Count; x++)
             {
                 // This outer catch covers the whole row. If a step outside the per-column guards
-                // throws, such as the quantity parse, the rest of that row is skipped. If the
-                // quantity parse throws, no item is added for that row. If a later price parse
-                // throws, the item stays in the list with only the fields set before the failure.
+                // throws, such as the quantity or a price parse, the error is rethrown, so the
+                // sheet gives no document instead of one with a missing or half-filled item.
                 try
                 {
                     // Empty rows are skipped before any column is read, so they neither overwrite
@@ -254,7 +253,7 @@ namespace NexoImporterFakturXML.XMLs
                         (newDoc.Items.Last() as DocumentItem).TaxCode = itemTaxCode;
                     }
                     // Prices and amounts are set only when present. A non-numeric value throws in
-                    // PobierzDecimal and ends this row's processing through the outer catch.
+                    // PobierzDecimal, and the outer catch passes the error on.
                     if (!String.IsNullOrWhiteSpace(itemUnitPrice))
                     {
                         (newDoc.Items.Last() as DocumentItem).UnitPrice = PobierzDecimal(itemUnitPrice, "UnitPrice");
@@ -287,16 +286,17 @@ namespace NexoImporterFakturXML.XMLs
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
             }
 
-            // Parties that received no data are set to null so the import does not get empty
-            // address records. The null-conditional guard makes this a no-op for a party that is
-            // already null.
+            // Parties and the delivery address that received no data are set to null so the
+            // import does not get empty address records. The null-conditional guard makes this a
+            // no-op for a party that is already null.
             if (newDoc.Buyer?.IsEmpty() ?? false) newDoc.Buyer = null;
             if (newDoc.Payer?.IsEmpty() ?? false) newDoc.Payer = null;
             if (newDoc.Seller?.IsEmpty() ?? false) newDoc.Seller = null;
+            if (newDoc.DeliveryAddress?.IsEmpty() ?? false) newDoc.DeliveryAddress = null;
 
             return erpDocs;
         }

@@ -401,10 +401,9 @@ namespace NexoImporterFakturXML.XMLs
             }
             // Both totals are written again after the item loop. The gross total set earlier is
             // overwritten here, and PobierzDecimal runs even when TotalPrice is empty, which the
-            // earlier guard skipped. Reading InvoiceSummary here with no null check throws if the
-            // summary element is missing.
-            result.WartoscPoRabacieNetto = PobierzDecimal(xml.InvoiceSummary.TotalPriceExTax);
-            result.WartoscPoRabacieBrutto = PobierzDecimal(xml.InvoiceSummary.TotalPrice);
+            // earlier guard skipped. A missing summary element leaves both totals at 0.
+            result.WartoscPoRabacieNetto = PobierzDecimal(xml.InvoiceSummary?.TotalPriceExTax);
+            result.WartoscPoRabacieBrutto = PobierzDecimal(xml.InvoiceSummary?.TotalPrice);
             return result;
         }
 
