@@ -110,7 +110,7 @@ namespace NexoHelper
                         }
                         else
                         {
-                            podmiot.NIP = NIP_SameCyfry(preKontrahent.TaxID);
+                            podmiot.NIP = nip;
                         }
                     }
                     else //Wczytaj NIP zwykły
