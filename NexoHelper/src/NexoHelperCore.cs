@@ -9,6 +9,10 @@ using InsERT.Mox.Product;
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Collections.Concurrent;
+using Convert = System.Convert;
+using String = System.String;
+using System.Runtime.CompilerServices;
 using InsERT.Moria.Kasa;
 
 namespace NexoHelper
