@@ -8,7 +8,7 @@ namespace NexoHelper
     /// </summary>
     public static class Ustawienia
     {
-        public static ETypDokumentu_HandloMag DomyslnyTypDokumentu = (ETypDokumentu_HandloMag)(8);
+        public static ETypDokumentu_HandloMag DomyslnyTypDokumentu = ETypDokumentu_HandloMag.Faktura_VAT_Zakupu;
         public static Boolean NadpisujTypDokumentu = false;
         public static ERozpoznajTowaryWg RozpoznajTowaryWg = ERozpoznajTowaryWg.Symbol;
         public static ERozpoznajKontrahentaWg RozpoznajKontrahentaWg = ERozpoznajKontrahentaWg.NIP;
