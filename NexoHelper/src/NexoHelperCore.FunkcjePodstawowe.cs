@@ -174,7 +174,7 @@ namespace NexoHelper
             var pMan = sfera.PodajObiektTypu<InsERT.Moria.Klienci.IPodmioty>();
             // Only spaces and dashes are removed here, so a country prefix stays in the input and
             // must also appear in the firm's number.
-            nip = nip.Replace(" ", "").Replace("-", "").ToString();
+            nip = nip.Replace(" ", "").Replace("-", "");
             var m = pMan.ZnajdzMojaFirme();
             if (!string.IsNullOrWhiteSpace(m.Dane.NIPSformatowany) && m.Dane.NIPSformatowany.Replace(" ", "").Replace("-", "").Contains(nip))
                 return true;

@@ -642,7 +642,7 @@ namespace NexoHelper
 
             // The full number is read before Dispose, because the business object is not used
             // after that.
-            string Numerek = (string)dokument.Dane.NumerWewnetrzny.PelnaSygnatura;
+            string Numerek = dokument.Dane.NumerWewnetrzny.PelnaSygnatura;
             (dokument as IDisposable).Dispose();
 
             return Numerek;

@@ -43,7 +43,7 @@ namespace NexoHelper
                         throw new Exception("Numer niemożliwy do nadania");
                     }
                 }
-                catch (Exception e1) { if (Worker is null) { } else { Worker.ReportProgress(0, new zenrilor.PreEncjeERP.WiadomoscLoga("Subiekt nie zezwolił na ustawienie numeru \"" + (preDokument.Numer) +"\": " + e1.Message, zenrilor.PreEncjeERP.ERodzajInfo.Warning)); }  }
+                catch (Exception e) { Worker?.ReportProgress(0, new zenrilor.PreEncjeERP.WiadomoscLoga("Subiekt nie zezwolił na ustawienie numeru \"" + preDokument.Numer + "\": " + e.Message, zenrilor.PreEncjeERP.ERodzajInfo.Warning)); }
             }
             #endregion
             #region NumerZewnetrzny
@@ -254,9 +254,9 @@ namespace NexoHelper
                 {
                     asortyment = ZnajdzTowar(preDokument.Produkty[i].Towar);
                 }
-                catch (Exception e1)
+                catch (Exception e)
                 {
-                    throw new Exception("Błąd podczas wyszukiwania asortymentu: " + e1.Message);
+                    throw new Exception("Błąd podczas wyszukiwania asortymentu: " + e.Message);
                 }
                 if (asortyment != null)
                 {
