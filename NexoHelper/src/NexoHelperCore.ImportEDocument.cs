@@ -13,17 +13,17 @@ namespace NexoHelper
         public static string ImportujDokument(EDocument eDocument, bool demo)
         {
             JednostkaOrganizacyjna OJ = ZnajdzJednostkeOrganizacyjna(Ustawienia.OddzialSymbol);
-            string MagazynArchiUdostep = Ustawienia.MagazynSymbol;
+            string szukanyMagazyn = Ustawienia.MagazynSymbol;
             // The warehouse named in the file is used only when overriding is switched off and the
             // file gives a non-blank symbol. Otherwise the configured warehouse symbol applies.
             if (!Ustawienia.MagazynNadpisuj && !string.IsNullOrWhiteSpace(eDocument.Warehouse))
             {
-                MagazynArchiUdostep = eDocument.Warehouse;
+                szukanyMagazyn = eDocument.Warehouse;
             }
             // The match ignores case and takes the first warehouse found. If no symbol matches,
             // the import stops before any contractor or product is touched.
-            InsERT.Moria.ModelDanych.Magazyn Magazynek = magazynyManager.Dane.Wszystkie().Where((m) => m.Symbol.ToLower() == MagazynArchiUdostep.ToLower()).FirstOrDefault();
-            if (Magazynek == null) throw new Exception($"Nie znaleziono magazynu \"{MagazynArchiUdostep}\"");
+            InsERT.Moria.ModelDanych.Magazyn Magazynek = magazynyManager.Dane.Wszystkie().Where((m) => m.Symbol.ToLower() == szukanyMagazyn.ToLower()).FirstOrDefault();
+            if (Magazynek == null) throw new Exception($"Nie znaleziono magazynu \"{szukanyMagazyn}\"");
             Podmiot Kontrahent = null;
             AddressData KontrahentData = null;
             Podmiot Platnik = null;

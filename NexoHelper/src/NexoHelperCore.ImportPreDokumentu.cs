@@ -113,13 +113,13 @@ namespace NexoHelper
             }
 
             //sprawdzenie, czy dokument istnieje
-            string sprawdzDokument = SprawdzCzyIstniejeDokument(preDokument, podmiot, magazyn);
+            string istniejacyNumer = SprawdzCzyIstniejeDokument(preDokument, podmiot, magazyn);
             // The duplicate check needs the resolved customer and warehouse, so it runs after
             // both. It runs before the product loop, so no product cards are created for a
             // document that will be rejected.
-            if (sprawdzDokument.IsNotEmpty())
+            if (istniejacyNumer.IsNotEmpty())
             {
-                throw new Exception("Istnieje już dokument od tego kontrahenta z tym numerem i na tym samym magazynie: " + sprawdzDokument);
+                throw new Exception("Istnieje już dokument od tego kontrahenta z tym numerem i na tym samym magazynie: " + istniejacyNumer);
             }
 
             // This flag collects every missing or failed product, so all of them are logged before
@@ -604,9 +604,9 @@ namespace NexoHelper
                 throw new Exception("Błąd zapisu dokumentu " + preDokument.PodajNumer + ": " + Rozszerzenia.getBledy());
             }
             // The signature must be read before Dispose, because the object is not used after it.
-            string doc = dokument.Dane.NumerWewnetrzny.PelnaSygnatura;
+            string numer = dokument.Dane.NumerWewnetrzny.PelnaSygnatura;
             dokument.Dispose();
-            return doc;
+            return numer;
         }
     }
 }

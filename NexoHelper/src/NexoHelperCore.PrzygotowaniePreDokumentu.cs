@@ -462,7 +462,7 @@ namespace NexoHelper
                                 {
                                     using (var rozbicie = (IRozbiciePozycjiRozchodowe)pozycja.ObslugaRozbiciaPozycji.RozpocznijRozbicieRozchodowe())
                                     {
-                                        var pozycjaZRoz = rozbicie.Pozycje.FirstOrDefault(devDetext => devDetext.KodDostawy == preDokument.Produkty[i].KodDostawy);
+                                        var pozycjaZRoz = rozbicie.Pozycje.FirstOrDefault(p => p.KodDostawy == preDokument.Produkty[i].KodDostawy);
                                         if (pozycjaZRoz != null)
                                         {
                                             foreach (InsERT.Moria.Dokumenty.Logistyka.IPozycjaRozbiciaRozchodowa pozycjaRozbiciaRozchodowa in rozbicie.Pozycje)
@@ -575,14 +575,14 @@ namespace NexoHelper
                         {
                             if (zenrilor.PreEncjeERP.Funkcje.IsNotEmpty(preDokument.RodzajPlatnosci))
                             {
-                                FormaPlatnosci platnoscOdroczona = managerFormyPlatnosci.Dane.Wszystkie().Where(x =>
+                                FormaPlatnosci formaPlatnosci = managerFormyPlatnosci.Dane.Wszystkie().Where(x =>
                                     x.Nazwa.ToLower() == preDokument.RodzajPlatnosci.ToLower() && x.Aktywna == true
                                     ).FirstOrDefault();
                                 // When no active form has the given name and the name is "kredyt
                                 // kupiecki" or "przelew", a deferred form is used instead: the
                                 // default transfer if there is one, otherwise the first active
                                 // deferred form whose name contains "przelew" or "odroczony".
-                                if (platnoscOdroczona == null && (preDokument.RodzajPlatnosci.ToLower() == "kredyt kupiecki" || preDokument.RodzajPlatnosci.ToLower() == "przelew"))
+                                if (formaPlatnosci == null && (preDokument.RodzajPlatnosci.ToLower() == "kredyt kupiecki" || preDokument.RodzajPlatnosci.ToLower() == "przelew"))
                                 {
                                     // brak formy o podanej nazwie - szukamy formy odroczonej zastępczej
                                     DateTime termin = preDokument.TerminPlatnosci ?? preDokument.DataUtworzenia;
@@ -611,13 +611,13 @@ namespace NexoHelper
                                     // the payment was created is the converted one.
                                     nowaPlatnosc.ElementAt<PlatnoscDokumentu>(0).KwotaDokumentu = kwotaDokumentu;
                                 }
-                                else if (platnoscOdroczona != null)
+                                else if (formaPlatnosci != null)
                                 {
                                     // Cash and assignment forms are added as immediate payments;
                                     // all others are added as deferred ones.
-                                    if (platnoscOdroczona.TypPlatnosci.Gotowkowy || platnoscOdroczona.TypPlatnosci.Cesyjny)
+                                    if (formaPlatnosci.TypPlatnosci.Gotowkowy || formaPlatnosci.TypPlatnosci.Cesyjny)
                                     {
-                                        var nowaPlatnosc = platnosci.DodajPlatnoscNatychmiastowa(platnoscOdroczona, doZaplaty);
+                                        var nowaPlatnosc = platnosci.DodajPlatnoscNatychmiastowa(formaPlatnosci, doZaplaty);
                                         if (dok.Dane.KursWalutyDokumentu != null)
                                         {
                                             try
@@ -630,7 +630,7 @@ namespace NexoHelper
                                     }
                                     else
                                     {
-                                        var nowaPlatnosc = platnosci.DodajPlatnoscOdroczona(platnoscOdroczona, doZaplaty);
+                                        var nowaPlatnosc = platnosci.DodajPlatnoscOdroczona(formaPlatnosci, doZaplaty);
                                         // Without a due date, the deferred payment keeps the ERP's
                                         // default due date, rate and amount.
                                         if (preDokument.TerminPlatnosci != null)

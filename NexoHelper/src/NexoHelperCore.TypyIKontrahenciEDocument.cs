@@ -36,21 +36,21 @@ namespace NexoHelper
             return "";
         }
 
-        public static string SprawdzCzyIstniejeDokument(EDocument preDokument, dbObl.Podmiot podmiot, Magazyn magazyn)
+        public static string SprawdzCzyIstniejeDokument(EDocument eDocument, dbObl.Podmiot podmiot, Magazyn magazyn)
         {
             // The number is lowered and trimmed to match the normalisation applied to
             // NumerZewnetrzny in every query below, so "FV/1 " and "fv/1" count as the same
             // document.
-            string numerDok = PodajNumerEDocument(preDokument)?.ToLower()?.Trim();
+            string numerDok = PodajNumerEDocument(eDocument)?.ToLower()?.Trim();
 
             // Without a number, warehouse or (except for ZM, which needs none) customer there is
             // nothing to compare against, so null is returned and no duplicate is reported.
-            if (string.IsNullOrWhiteSpace(numerDok) || (podmiot == null && preDokument.Type != EDocumentType.ZM) || magazyn == null)
+            if (string.IsNullOrWhiteSpace(numerDok) || (podmiot == null && eDocument.Type != EDocumentType.ZM) || magazyn == null)
                 return null;
 
             // Only the types listed here are checked; every other type returns null and is treated
             // as having no duplicate.
-            switch (preDokument.Type.Value)
+            switch (eDocument.Type.Value)
             {
 
                 case EDocumentType.ZZ:
@@ -252,15 +252,15 @@ namespace NexoHelper
                     // Reference is preferred, and TaxID is the fallback symbol. This mirrors how
                     // DodajPodmiot fills the signature, so a customer added by this code is found
                     // again by the same value.
-                    string nazwaKontrahenta = eDocAddress.Reference;
-                    if (string.IsNullOrWhiteSpace(nazwaKontrahenta))
+                    string symbolKontrahenta = eDocAddress.Reference;
+                    if (string.IsNullOrWhiteSpace(symbolKontrahenta))
                     {
-                        nazwaKontrahenta = eDocAddress.TaxID;
+                        symbolKontrahenta = eDocAddress.TaxID;
                         
                     }
-                    if (!string.IsNullOrWhiteSpace(nazwaKontrahenta))
+                    if (!string.IsNullOrWhiteSpace(symbolKontrahenta))
                     {
-                        kontrahent = ZnajdzPodmiot(nazwaKontrahenta, ERozpoznajKontrahentaWg.Symbol);
+                        kontrahent = ZnajdzPodmiot(symbolKontrahenta, ERozpoznajKontrahentaWg.Symbol);
                         break;
                     }
                     else

@@ -63,13 +63,13 @@ namespace NexoHelper
 
                         break;
                     case ETypDokumentu_HandloMag.ZP:
-                        var dokpw = pzManager.Dane.Wszystkie().Where(x =>
+                        var dokzp = pzManager.Dane.Wszystkie().Where(x =>
                                 x.Podmiot.Id == podmiot.Id && x.MagazynId == magazyn.Id &&
                                 x.NumerZewnetrzny.ToLower().Trim() == numerDok)
                             .FirstOrDefault();
 
-                        if (dokpw != null)
-                            return dokpw.NumerWewnetrzny.PelnaSygnatura;
+                        if (dokzp != null)
+                            return dokzp.NumerWewnetrzny.PelnaSygnatura;
 
                         break;
                     case ETypDokumentu_HandloMag.ZD:

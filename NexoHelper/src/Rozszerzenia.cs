@@ -24,10 +24,10 @@ namespace NexoHelper
 
             // Other unit-of-work participants; the object itself is excluded to avoid listing its
             // errors twice.
-            IEnumerable<IBusinessObject> emptyObjects = ((IBusinessObject)obiektBiznesowy).UnitOfWork.Participants.OfType<IBusinessObject>().Where(bo => bo != obiektBiznesowy);
+            IEnumerable<IBusinessObject> uczestnicy = ((IBusinessObject)obiektBiznesowy).UnitOfWork.Participants.OfType<IBusinessObject>().Where(bo => bo != obiektBiznesowy);
 
-            foreach (IBusinessObject emptyObject in emptyObjects)
-                emptyObject.WypiszBledy();
+            foreach (IBusinessObject uczestnik in uczestnicy)
+                uczestnik.WypiszBledy();
 
             // True even when errors exist; read the text via getBledy.
             return true;
