@@ -117,8 +117,7 @@ namespace NexoHelper
                 // FakturaProForma is also created through zkManager, with the FakturaProForma
                 // default configuration.
                 case ETypDokumentu_HandloMag.FakturaProForma:
-                    InsERT.Moria.ModelDanych.Konfiguracja cfg = sfera.PodajObiektTypu<InsERT.Moria.Dokumenty.Logistyka.IKonfiguracje>().DaneDomyslne.FakturaProForma;
-                    return zkManager.Utworz(cfg);
+                    return zkManager.Utworz(sfera.PodajObiektTypu<InsERT.Moria.Dokumenty.Logistyka.IKonfiguracje>().DaneDomyslne.FakturaProForma);
                 case ETypDokumentu_HandloMag.FakturaVAT:
                     return spDokManager.Utworz(sfera.PodajObiektTypu<InsERT.Moria.Dokumenty.Logistyka.IKonfiguracje>().DaneDomyslne.FakturaVAT);
                 case ETypDokumentu_HandloMag.ParagonImienny:

@@ -284,10 +284,6 @@ namespace NexoHelper
                             if (SWIFT == null)
                             {
                                 //Jesli nie ma wczesniej takiego obiektu
-                                SWIFT = new KodSWIFT();
-                                SWIFT.NazwaBanku = nazwaBanku;
-                                SWIFT.Kod = preKontrahent.BankAccount_BIC;
-
                                 //zapisz go, zeby móc jego Id pobrać
                                 var dodaj = kodySWIFT.Utworz();
                                 dodaj.Dane.NazwaBanku = nazwaBanku;
