@@ -395,9 +395,7 @@ namespace NexoHelper
             // afterwards. The entity is then re-read by that id.
             var nowyId = klient.Dane.Id;
             klient.Dispose();
-            var encjaKontrahent = managerPodmiotow.Dane.Wszystkie().FirstOrDefault(x => x.Id == nowyId);
-
-            return encjaKontrahent;
+            return managerPodmiotow.Dane.Wszystkie().FirstOrDefault(x => x.Id == nowyId);
         }
         public static dbObl.Podmiot AktualizujPodmiot(AddressData preKontrahent, dbObl.Podmiot encjaPodmitu)
         {
@@ -421,9 +419,7 @@ namespace NexoHelper
 
                 var nowyId = klient.Dane.Id;
                 klient.Dispose();
-                var encjaKontrahent = managerPodmiotow.Dane.Wszystkie().FirstOrDefault(x => x.Id == nowyId);
-
-                return encjaKontrahent;
+                return managerPodmiotow.Dane.Wszystkie().FirstOrDefault(x => x.Id == nowyId);
             }
             catch (Exception ex)
             {
