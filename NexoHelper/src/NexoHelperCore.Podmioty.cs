@@ -21,7 +21,7 @@ namespace NexoHelper
         /// <summary>
         /// Funkcja zamienia dane z <see cref="AddressData"/> i wczytuje je do <see cref="Podmiot"/>
         /// </summary>
-        /// <param name="preKontrahent"> Kontrahent w formacie z InstytucjiEDoc (<see cref="AddressData"/>) </param>
+        /// <param name="preKontrahent"> Kontrahent w formacie z erpLinker_EDI_XML (<see cref="AddressData"/>) </param>
         /// <param name="podmiot"> Subiektowy podmiot </param>
         /// <param name="czyFirma"> Czy Subiektowy Podmiot jest firmą </param>
         private static void WczytajDaneKontrahenta(AddressData preKontrahent, Podmiot podmiot, bool czyFirma )
