@@ -7,8 +7,9 @@ using static NexoImporterFakturXML.Tests.KulturaTestow;
 namespace NexoImporterFakturXML.Tests
 {
     /// <summary>
-    /// Layouts converted in PreDokumentConverter.2.cs and PreDokumentConverter.3.cs, each read as
-    /// MainWindow reads it.
+    /// Layouts converted in PreDokumentConverter.Platon.PromonotesCrm.Kamsoft.Softwork.ComarchOptima.cs
+    /// and PreDokumentConverter.Wapro.Document.Firmatec.Sage.Invoice2.Baselinker.Eurocash.Mistral.cs,
+    /// each read as MainWindow reads it.
     /// </summary>
     public class FormatyC2C3Tests
     {

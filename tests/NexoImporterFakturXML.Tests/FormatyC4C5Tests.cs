@@ -8,7 +8,9 @@ using static NexoImporterFakturXML.Tests.KulturaTestow;
 namespace NexoImporterFakturXML.Tests
 {
     /// <summary>
-    /// Layouts converted in PreDokumentConverter.4.cs and .5.cs, each read as MainWindow reads it.
+    /// Layouts converted in PreDokumentConverter.Also.Inv.Faktura.Bagpol.TelForceOne.DocumentOrder.cs
+    /// and PreDokumentConverter.InvoiceHydro.Diamond.DocumentOrder2.OracleReport.SymfoniaEFaktura.KamsoftOsoz.cs,
+    /// each read as MainWindow reads it.
     /// </summary>
     public class FormatyC4C5Tests
     {

@@ -7,7 +7,8 @@ using zenrilor.PreEncjeERP;
 namespace NexoImporterFakturXML.Tests
 {
     /// <summary>
-    /// Layouts converted in PreDokumentConverter.6.cs, read and converted as MainWindow does.
+    /// Layouts converted in PreDokumentConverter.Netkom.Liber.Delha.Ceneo.MarkoBaby.Oasis.Carrefour.Makro.AB.cs,
+    /// read and converted as MainWindow does.
     /// </summary>
     public class FormatyC6Tests
     {

@@ -7,7 +7,9 @@ using static NexoImporterFakturXML.Tests.KulturaTestow;
 namespace NexoImporterFakturXML.Tests
 {
     /// <summary>
-    /// Layouts converted in PreDokumentConverter.7.cs, each read as MainWindow reads it.
+    /// Layouts converted in
+    /// PreDokumentConverter.DokPozycjaBezKh.Azymut.PdmSuw.EETurbo.Hasta.Agromix.Alice.Isdoc.Wortmann.cs,
+    /// each read as MainWindow reads it.
     /// </summary>
     public class FormatyC7Tests
     {
