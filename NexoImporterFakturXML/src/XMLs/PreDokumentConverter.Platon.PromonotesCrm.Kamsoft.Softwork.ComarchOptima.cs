@@ -284,7 +284,7 @@ namespace NexoImporterFakturXML.XMLs
 
         #endregion
 
-        #region Software
+        #region Softwork
 
         public static PreDokument Convert(Softwork.Softwork xml)
         {
@@ -300,7 +300,7 @@ namespace NexoImporterFakturXML.XMLs
             dokument.DataDostawy = xml.Invoice.Header.Date;
             // The due date is the issue date plus the payment days, so zero days gives a due date
             // equal to the issue date and the payment kind below stays unset.
-            dokument.TerminPlatnosci = xml.Invoice.Header.Date.AddDays((double)xml.Invoice.Header.Paymentdays);
+            dokument.TerminPlatnosci = xml.Invoice.Header.Date.AddDays(xml.Invoice.Header.Paymentdays);
             dokument.WartoscPoRabacieBrutto = xml.Invoice.Header.Valuetotal;
 
             if (dokument.DataUtworzenia < dokument.TerminPlatnosci)
@@ -318,39 +318,39 @@ namespace NexoImporterFakturXML.XMLs
  
             };
 
-            var poczatek_ulica = "";
-            var poczatek_kod = "";
-            var koniec_miasto = "";
+            var kod = "";
+            var miasto = "";
+            var ulica = "";
             // The seller address is read as "<first> <second>, <third>": the text before the first
             // comma is split on single spaces and only its first two tokens are kept, the text
-            // after the first comma becomes the third part. Example: "Aaa 00-000, Bbb" gives
-            // "Aaa", "00-000" and "Bbb". Any further commas or spaces are dropped.
+            // after the first comma becomes the third part. Example: "00-950 Warszawa, ul. Prosta 1"
+            // gives "00-950", "Warszawa" and "ul. Prosta 1". Any further commas or spaces are dropped.
             var adres_firma_tab = xml.Invoice.Header.Seller.Address.Split(',');
             if (adres_firma_tab.Count() > 1)
             {
-                koniec_miasto = adres_firma_tab[1].Trim();
+                ulica = adres_firma_tab[1].Trim();
                 var podzielona_firma_adres = adres_firma_tab[0]
                         .Split(' ');
 
                 if (podzielona_firma_adres.Count() > 1)
                 {
-                    poczatek_ulica = podzielona_firma_adres[0].Trim();
-                    poczatek_kod = podzielona_firma_adres[1].Trim();
+                    kod = podzielona_firma_adres[0].Trim();
+                    miasto = podzielona_firma_adres[1].Trim();
                 }
             }
 
             // An address is attached only when all three parts are non-blank; otherwise the client
             // keeps no main address at all rather than a partial one.
-            if (!string.IsNullOrWhiteSpace(poczatek_ulica) && !string.IsNullOrWhiteSpace(poczatek_kod) && !string.IsNullOrWhiteSpace(koniec_miasto))
+            if (!string.IsNullOrWhiteSpace(kod) && !string.IsNullOrWhiteSpace(miasto) && !string.IsNullOrWhiteSpace(ulica))
             {
                 // The three parsed parts are stored in the order written here, so changing the
                 // split above changes which field receives which token.
                 var adres = new PreAdres()
                 {
                     Nazwa = xml.Invoice.Header.Seller.Name,
-                    Kod = poczatek_ulica,
-                    Miasto = poczatek_kod,
-                    Ulica = koniec_miasto,
+                    Kod = kod,
+                    Miasto = miasto,
+                    Ulica = ulica,
                 };
                 dokument.Klient.AdresGlowny = adres;
             }
