@@ -342,7 +342,7 @@ namespace NexoImporterFakturXML.XMLs
         /// </summary>
         public static PreDokument Convert(Latex.Invoice xml)
         {
-            if (xml == null || xml == null || xml.EntityIdentification?.InvoiceIdentifier == null)
+            if (xml == null || xml.EntityIdentification?.InvoiceIdentifier == null)
             {
                 throw new Exception("Błędny plik XML");
             }
@@ -386,7 +386,6 @@ namespace NexoImporterFakturXML.XMLs
                 {
                     towar.Symbol = item.InvoicePosition.ItemIdentifier;
                 }
-                towar.Nazwa = item.InvoicePosition.ItemName;
                 towar.Nazwa = item.InvoicePosition.ItemName;
                 towar.JM = item.InvoicePosition.ItemMeasure?.Trim();
                 towar.DodajCeneTowaru(item.InvoicePosition.ItemPriceExTax.ToString(), ERodzajCenyTowaru.Netto);
@@ -607,10 +606,10 @@ namespace NexoImporterFakturXML.XMLs
                     SymboleSkladnikow = item.Towar.SymboleSkladnikow,
                 };
                 // The same applies here: an unknown kind leaves Rodzaj unchanged.
-                PreTowar.ERodzajTowaru typ2 = PreTowar.ERodzajTowaru.Towar;
-                if (Enum.TryParse(item.Towar.Rodzaj, out typ2))
+                PreTowar.ERodzajTowaru rodzaj = PreTowar.ERodzajTowaru.Towar;
+                if (Enum.TryParse(item.Towar.Rodzaj, out rodzaj))
                 {
-                    towar.Rodzaj = typ2;
+                    towar.Rodzaj = rodzaj;
                 }
 
                 var pozycja = new PrePozycja()
