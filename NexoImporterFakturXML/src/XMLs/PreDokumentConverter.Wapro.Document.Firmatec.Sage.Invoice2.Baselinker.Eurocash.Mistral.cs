@@ -168,7 +168,7 @@ namespace NexoImporterFakturXML.XMLs
                 // The file carries gross prices, so the net price is worked back from the VAT
                 // rate. For example, gross 123.00 at rate 23 gives 123.00 / 1.23 = 100.00. A rate
                 // of 0 divides by 1 and leaves the price as it is.
-                decimal netto = decimal.Divide(product.ProductGrossPrice, (decimal.Divide(vat, 100) + 1));
+                decimal netto = product.ProductGrossPrice / (vat / 100 + 1);
 
                 towar.DodajCeneTowaru(netto.ToString(), ERodzajCenyTowaru.Netto);
                 towar.Vat = product.ProductVatRate.ToString();
@@ -432,9 +432,7 @@ namespace NexoImporterFakturXML.XMLs
 
                 // Both dates must have values before they are compared. A missing date skips the
                 // trade credit check.
-                Nullable<DateTime> dataSprzedazy = document.DeliveryDateField;
-                Nullable<DateTime> dataZaplaty = document.PaymentDueDateField;
-                if (dataSprzedazy.HasValue && dataZaplaty.HasValue && dataSprzedazy.GetValueOrDefault() < dataZaplaty.GetValueOrDefault())
+                if (document.DeliveryDateField < document.PaymentDueDateField)
                 {
                     document.PaymentTypeName = "Kredyt kupiecki";
                 }
@@ -530,15 +528,15 @@ namespace NexoImporterFakturXML.XMLs
                 // Dots are turned into commas before parsing, so "2.5" is read as 2,5. The parse
                 // follows the sheet's Polish comma decimal, whatever the current culture. A value
                 // that fails to parse leaves the quantity at its default.
-                if (decimal.TryParse(dTable.Rows[i][4].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal decVal))
+                if (decimal.TryParse(dTable.Rows[i][4].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal ilosc))
                 {
-                    pozycja.Ilosc = decVal;
+                    pozycja.Ilosc = ilosc;
                 }
                 // Only the discounted net price is set from the sheet. The price before discount
                 // stays at its default.
-                if (decimal.TryParse(dTable.Rows[i][5].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal decValNetto))
+                if (decimal.TryParse(dTable.Rows[i][5].ToString()?.Replace(".", ","), NumberStyles.Number, CultureInfo.GetCultureInfo("pl-PL"), out decimal cenaNetto))
                 {
-                    pozycja.CenaNettoPoRabacie = decValNetto;
+                    pozycja.CenaNettoPoRabacie = cenaNetto;
                 }
 
                 dokument.Produkty.Add(pozycja);
