@@ -77,7 +77,7 @@ namespace NexoImporterFakturXML.XMLs
                 // file order. A null Positions element throws here.
                 foreach (var item in fInvoice.Positions.Position)
                 {
-                    erpLinker_EDI_XML.DocumentItem DocumentItem = new erpLinker_EDI_XML.DocumentItem()
+                    erpLinker_EDI_XML.DocumentItem documentItem = new erpLinker_EDI_XML.DocumentItem()
                     {
                         Amount = PobierzDecimal(item.Totalpricenetwithdiscount.Text),
                         AmountWithTax = PobierzDecimal(item.Totalpricegrosswithdiscount.Text),
@@ -90,7 +90,7 @@ namespace NexoImporterFakturXML.XMLs
                         UnitPrice = PobierzDecimal(item.Pricenet.Text),
                         UnitPriceAfterDiscount = PobierzDecimal(item.Pricenetwithdiscount.Text),
                     };
-                    document.Items.Add(DocumentItem);
+                    document.Items.Add(documentItem);
                 }
 
                 documents.Documents.Add(document);
