@@ -250,25 +250,25 @@ namespace NexoImporterFakturXML.XMLs
                     // cells keep the item's own defaults.
                     if (!String.IsNullOrWhiteSpace(itemTaxCode))
                     {
-                        (newDoc.Items.Last() as DocumentItem).TaxCode = itemTaxCode;
+                        newDoc.Items.Last().TaxCode = itemTaxCode;
                     }
                     // Prices and amounts are set only when present. A non-numeric value throws in
                     // PobierzDecimal, and the outer catch passes the error on.
                     if (!String.IsNullOrWhiteSpace(itemUnitPrice))
                     {
-                        (newDoc.Items.Last() as DocumentItem).UnitPrice = PobierzDecimal(itemUnitPrice, "UnitPrice");
+                        newDoc.Items.Last().UnitPrice = PobierzDecimal(itemUnitPrice, "UnitPrice");
                     }
                     if (!String.IsNullOrWhiteSpace(itemUnitPriceWithTax))
                     {
-                        (newDoc.Items.Last() as DocumentItem).UnitPriceWithTax = PobierzDecimal(itemUnitPriceWithTax, "UnitPriceWithTax");
+                        newDoc.Items.Last().UnitPriceWithTax = PobierzDecimal(itemUnitPriceWithTax, "UnitPriceWithTax");
                     }
                     if (!String.IsNullOrWhiteSpace(itemAmount))
                     {
-                        (newDoc.Items.Last() as DocumentItem).Amount = PobierzDecimal(itemAmount, "Amount");
+                        newDoc.Items.Last().Amount = PobierzDecimal(itemAmount, "Amount");
                     }
                     if (!String.IsNullOrWhiteSpace(itemAmountWithTax))
                     {
-                        (newDoc.Items.Last() as DocumentItem).AmountWithTax = PobierzDecimal(itemAmountWithTax, "AmountWithTax");
+                        newDoc.Items.Last().AmountWithTax = PobierzDecimal(itemAmountWithTax, "AmountWithTax");
                     }
                     // The item type uses the same matching as the document type: lower case with
                     // all spaces removed. An unrecognised value leaves the item's default type.
@@ -277,10 +277,10 @@ namespace NexoImporterFakturXML.XMLs
                         string _str = itemType.ToLower().Replace(" ", "");
 
 
-                        if (_str == "goods" || _str == "good" || _str == "1" || _str == "g" || _str == "towar" || _str == "tw") (newDoc.Items.Last() as DocumentItem).Type = EDocumentItemType.Goods;
-                        else if (_str == "services" || _str == "service" || _str == "2" || _str == "s" || _str == "us" || _str == "usl" || _str == "usluga" || _str == "usługa") (newDoc.Items.Last() as DocumentItem).Type = EDocumentItemType.Services;
-                        else if (_str == "shippingcosts" || _str == "shipping" || _str == "3" || _str == "shipp" || _str == "delivery" || _str == "wysylka" || _str == "wysyłka" || _str == "dostawa") (newDoc.Items.Last() as DocumentItem).Type = EDocumentItemType.ShippingCosts;
-                        else if (_str == "set" || _str == "package" || _str == "4" || _str == "komplet" || _str == "kpl" || _str == "zestaw") (newDoc.Items.Last() as DocumentItem).Type = EDocumentItemType.Set;
+                        if (_str == "goods" || _str == "good" || _str == "1" || _str == "g" || _str == "towar" || _str == "tw") newDoc.Items.Last().Type = EDocumentItemType.Goods;
+                        else if (_str == "services" || _str == "service" || _str == "2" || _str == "s" || _str == "us" || _str == "usl" || _str == "usluga" || _str == "usługa") newDoc.Items.Last().Type = EDocumentItemType.Services;
+                        else if (_str == "shippingcosts" || _str == "shipping" || _str == "3" || _str == "shipp" || _str == "delivery" || _str == "wysylka" || _str == "wysyłka" || _str == "dostawa") newDoc.Items.Last().Type = EDocumentItemType.ShippingCosts;
+                        else if (_str == "set" || _str == "package" || _str == "4" || _str == "komplet" || _str == "kpl" || _str == "zestaw") newDoc.Items.Last().Type = EDocumentItemType.Set;
 
                     }
                 }
