@@ -17,13 +17,13 @@ namespace NexoImporterFakturXML.XMLs
 
             docNew.NumerZewnetrzny = dTable.Rows[0][2].ToString();
 
-            string date01 = dTable.Rows[1][0].ToString();
+            string dataWystawienia = dTable.Rows[1][0].ToString();
             // Value throws if the issue date cannot be parsed, while the due date below may stay
             // null.
-            docNew.DataUtworzenia = Funkcje.PobierzDate(date01).Value;
+            docNew.DataUtworzenia = Funkcje.PobierzDate(dataWystawienia).Value;
 
-            string date02 = dTable.Rows[1][2].ToString();
-            docNew.TerminPlatnosci = Funkcje.PobierzDate(date02);
+            string terminPlatnosci = dTable.Rows[1][2].ToString();
+            docNew.TerminPlatnosci = Funkcje.PobierzDate(terminPlatnosci);
 
 
             // When the due date is null this comparison is false, so no payment type is set.
@@ -60,13 +60,13 @@ namespace NexoImporterFakturXML.XMLs
                     try
                     {
                         int indexOfTworca = tworca.ToUpper().IndexOf("-KPL");
-                        string tworca2 = tworca.Substring(indexOfTworca + 1);
-                        string tworca3 = tworca.Substring(indexOfTworca);
+                        string przyrostek = tworca.Substring(indexOfTworca + 1);
+                        string przyrostekZMyslnikiem = tworca.Substring(indexOfTworca);
                         tworca = tworca.Substring(0, indexOfTworca);
-                        nazwa = nazwa.Replace(tworca3, "").Replace(tworca3.ToUpper(), "").Replace(tworca3.ToLower(), "");
-                        nazwa = nazwa.Replace(tworca2, "").Replace(tworca2.ToUpper(), "").Replace(tworca2.ToLower(), "");
+                        nazwa = nazwa.Replace(przyrostekZMyslnikiem, "").Replace(przyrostekZMyslnikiem.ToUpper(), "").Replace(przyrostekZMyslnikiem.ToLower(), "");
+                        nazwa = nazwa.Replace(przyrostek, "").Replace(przyrostek.ToUpper(), "").Replace(przyrostek.ToLower(), "");
                         nazwa = nazwa.Replace("KPL01", "").Replace("KPL02", "").Replace("KPL03", "").Replace("KPL04", "").Replace("KPL05", "");
-                        nazwa = nazwa.Replace(("  "), (" "));
+                        nazwa = nazwa.Replace("  ", " ");
                     }
                     catch (Exception) { }
                 }
