@@ -2062,9 +2062,9 @@ namespace NexoImporterFakturXML
                     NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperFolder = textBoxAutoOperFolder.Text;
                     try
                     {
-                        int temp = 0;
-                        if (Int32.TryParse(textBoxPowtarzajAutoCo.Text, out temp))
-                            NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperInterwal = temp;
+                        int sekund = 0;
+                        if (Int32.TryParse(textBoxPowtarzajAutoCo.Text, out sekund))
+                            NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperInterwal = sekund;
                     }
                     catch (Exception) { }
 
@@ -2380,8 +2380,8 @@ namespace NexoImporterFakturXML
 
                 // Shows the time remaining. For example, with the interval at 75 s and 0 s
                 // elapsed, the label reads "0d 00g 01m 15s".
-                TimeSpan tempTime = TimeSpan.FromSeconds(autoOperUstawionoSekund - timerAutoOperacji_Sekund);
-                string czas = string.Format("{0:D1}d {1:D2}g {2:D2}m {3:D2}s", tempTime.Days, tempTime.Hours, tempTime.Minutes, tempTime.Seconds);
+                TimeSpan pozostalo = TimeSpan.FromSeconds(autoOperUstawionoSekund - timerAutoOperacji_Sekund);
+                string czas = string.Format("{0:D1}d {1:D2}g {2:D2}m {3:D2}s", pozostalo.Days, pozostalo.Hours, pozostalo.Minutes, pozostalo.Seconds);
 
                 this.Dispatcher.BeginInvoke(new Action(() => { labelPozostaloMinut.Content = czas; }));
             }
