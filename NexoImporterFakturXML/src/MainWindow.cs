@@ -670,7 +670,7 @@ namespace NexoImporterFakturXML
             catch (Exception) { }
         }
 
-        private void ZmapujJednostkiMiary(EDocument preDok)
+        private void ZmapujJednostkiMiary(EDocument eDok)
         {
             try
             {
@@ -678,13 +678,13 @@ namespace NexoImporterFakturXML
 
                 if (SlownikKonwersjiJednostekMiar.Pozycje.Count > 0)
                 {
-                    for (int i = 0; i < preDok.Items.Count; i++)
+                    for (int i = 0; i < eDok.Items.Count; i++)
                     {
-                        if (Funkcje.IsNotEmpty(preDok.Items[i].UnitOfMeasure))
-                            preDok.Items[i].UnitOfMeasure = ZaktualizujJm(preDok.Items[i].UnitOfMeasure);
+                        if (Funkcje.IsNotEmpty(eDok.Items[i].UnitOfMeasure))
+                            eDok.Items[i].UnitOfMeasure = ZaktualizujJm(eDok.Items[i].UnitOfMeasure);
 
-                        if (Funkcje.IsNotEmpty(preDok.Items[i].UnitOfMeasure))
-                            preDok.Items[i].UnitOfMeasure = ZaktualizujJm(preDok.Items[i].UnitOfMeasure);
+                        if (Funkcje.IsNotEmpty(eDok.Items[i].UnitOfMeasure))
+                            eDok.Items[i].UnitOfMeasure = ZaktualizujJm(eDok.Items[i].UnitOfMeasure);
                     }
                 }
             }
