@@ -162,8 +162,7 @@ namespace NexoImporterFakturXML
             // LadowanieUI is still true.
             UI_Wczytaj();
 
-            var slPolExcel = new SlownikNazwKolumn();
-            slownikPolExcel = slPolExcel.Pobierz();
+            slownikPolExcel = new SlownikNazwKolumn().Pobierz();
 
             WyslijLog();
         }
@@ -2464,9 +2463,6 @@ namespace NexoImporterFakturXML
         /// </summary>
         public DataTable GetDataTableFromCsv(string path, char column, char text, string kodowanie = "utf-8", bool firstRowHeader = true)
         {
-            var folderPath = Path.GetDirectoryName(path);
-            var fileName = Path.GetFileName(path);
-
             using (var adapter = new GenericParsing.GenericParserAdapter(path))
             {
                 adapter.MaxBufferSize = 1980 * 100;
