@@ -255,13 +255,12 @@ namespace NexoImporterFakturXML
     }
 
     /// <summary>
-    /// Display wrapper for the contractor matching criterion; the field named NazwaTowaru maps to
-    /// matching by name.
+    /// Display wrapper for the contractor matching criterion.
     /// </summary>
     public sealed class RozpoznajKontrahentaWg
     {
         public static readonly RozpoznajKontrahentaWg Symbol = new RozpoznajKontrahentaWg("Symbol", NexoHelper.ERozpoznajKontrahentaWg.Symbol);
-        public static readonly RozpoznajKontrahentaWg NazwaTowaru = new RozpoznajKontrahentaWg("Nazwa", NexoHelper.ERozpoznajKontrahentaWg.Nazwa);
+        public static readonly RozpoznajKontrahentaWg NazwaKontrahenta = new RozpoznajKontrahentaWg("Nazwa", NexoHelper.ERozpoznajKontrahentaWg.Nazwa);
         public static readonly RozpoznajKontrahentaWg NIP = new RozpoznajKontrahentaWg("NIP", NexoHelper.ERozpoznajKontrahentaWg.NIP);
         public static readonly RozpoznajKontrahentaWg EMail = new RozpoznajKontrahentaWg("E-mail", NexoHelper.ERozpoznajKontrahentaWg.Email);
         public static readonly RozpoznajKontrahentaWg Dowolny = new RozpoznajKontrahentaWg("Dowolny", NexoHelper.ERozpoznajKontrahentaWg.Dowolne);
@@ -280,7 +279,7 @@ namespace NexoImporterFakturXML
 
         public static List<RozpoznajKontrahentaWg> Lista()
         {
-            return new List<RozpoznajKontrahentaWg>() { Symbol,NazwaTowaru,NIP,EMail,Dowolny }; 
+            return new List<RozpoznajKontrahentaWg>() { Symbol,NazwaKontrahenta,NIP,EMail,Dowolny }; 
         }
     }
     public sealed class RozpoznajTowarWg
