@@ -358,13 +358,11 @@ namespace NexoImporterFakturXML
                         bledy += error.ToString();
                         bledy += " na encjach:" + encjaZBledami.GetType().Name;
                     }
-                    // The loop variable hides the static field, so the field is written through
-                    // the class name inside this loop.
-                    foreach (IGrouping<IDataError, string> bledy in encjaZBledami.MemberErrors)
+                    foreach (IGrouping<IDataError, string> blad in encjaZBledami.MemberErrors)
                     {
-                        Rozszerzenia.bledy += bledy.Key.ToString();
-                        Rozszerzenia.bledy += "\nNa polach: ";
-                        Rozszerzenia.bledy += string.Join(", ", bledy.Select(b => encjaZBledami.GetType().Name + ": " + b));
+                        bledy += blad.Key.ToString();
+                        bledy += "\nNa polach: ";
+                        bledy += string.Join(", ", blad.Select(b => encjaZBledami.GetType().Name + ": " + b));
                     }
                 }
             }
