@@ -162,8 +162,7 @@ namespace NexoImporterFakturXML
             // LadowanieUI is still true.
             UI_Wczytaj();
 
-            var slPolExcel = new SlownikNazwKolumn();
-            slownikPolExcel = slPolExcel.Pobierz();
+            slownikPolExcel = new SlownikNazwKolumn().Pobierz();
 
             WyslijLog();
         }
@@ -670,7 +669,7 @@ namespace NexoImporterFakturXML
             catch (Exception) { }
         }
 
-        private void ZmapujJednostkiMiary(EDocument preDok)
+        private void ZmapujJednostkiMiary(EDocument eDok)
         {
             try
             {
@@ -678,13 +677,13 @@ namespace NexoImporterFakturXML
 
                 if (SlownikKonwersjiJednostekMiar.Pozycje.Count > 0)
                 {
-                    for (int i = 0; i < preDok.Items.Count; i++)
+                    for (int i = 0; i < eDok.Items.Count; i++)
                     {
-                        if (Funkcje.IsNotEmpty(preDok.Items[i].UnitOfMeasure))
-                            preDok.Items[i].UnitOfMeasure = ZaktualizujJm(preDok.Items[i].UnitOfMeasure);
+                        if (Funkcje.IsNotEmpty(eDok.Items[i].UnitOfMeasure))
+                            eDok.Items[i].UnitOfMeasure = ZaktualizujJm(eDok.Items[i].UnitOfMeasure);
 
-                        if (Funkcje.IsNotEmpty(preDok.Items[i].UnitOfMeasure))
-                            preDok.Items[i].UnitOfMeasure = ZaktualizujJm(preDok.Items[i].UnitOfMeasure);
+                        if (Funkcje.IsNotEmpty(eDok.Items[i].UnitOfMeasure))
+                            eDok.Items[i].UnitOfMeasure = ZaktualizujJm(eDok.Items[i].UnitOfMeasure);
                     }
                 }
             }
@@ -2062,9 +2061,9 @@ namespace NexoImporterFakturXML
                     NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperFolder = textBoxAutoOperFolder.Text;
                     try
                     {
-                        int temp = 0;
-                        if (Int32.TryParse(textBoxPowtarzajAutoCo.Text, out temp))
-                            NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperInterwal = temp;
+                        int sekund = 0;
+                        if (Int32.TryParse(textBoxPowtarzajAutoCo.Text, out sekund))
+                            NexoImporterFakturXML.Properties.Settings.Default.UI_AutoOperInterwal = sekund;
                     }
                     catch (Exception) { }
 
@@ -2380,8 +2379,8 @@ namespace NexoImporterFakturXML
 
                 // Shows the time remaining. For example, with the interval at 75 s and 0 s
                 // elapsed, the label reads "0d 00g 01m 15s".
-                TimeSpan tempTime = TimeSpan.FromSeconds(autoOperUstawionoSekund - timerAutoOperacji_Sekund);
-                string czas = string.Format("{0:D1}d {1:D2}g {2:D2}m {3:D2}s", tempTime.Days, tempTime.Hours, tempTime.Minutes, tempTime.Seconds);
+                TimeSpan pozostalo = TimeSpan.FromSeconds(autoOperUstawionoSekund - timerAutoOperacji_Sekund);
+                string czas = string.Format("{0:D1}d {1:D2}g {2:D2}m {3:D2}s", pozostalo.Days, pozostalo.Hours, pozostalo.Minutes, pozostalo.Seconds);
 
                 this.Dispatcher.BeginInvoke(new Action(() => { labelPozostaloMinut.Content = czas; }));
             }
@@ -2464,9 +2463,6 @@ namespace NexoImporterFakturXML
         /// </summary>
         public DataTable GetDataTableFromCsv(string path, char column, char text, string kodowanie = "utf-8", bool firstRowHeader = true)
         {
-            var folderPath = Path.GetDirectoryName(path);
-            var fileName = Path.GetFileName(path);
-
             using (var adapter = new GenericParsing.GenericParserAdapter(path))
             {
                 adapter.MaxBufferSize = 1980 * 100;
